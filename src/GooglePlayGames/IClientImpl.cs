@@ -1,0 +1,28 @@
+namespace GooglePlayGames
+{
+    using System;
+    using GooglePlayGames.BasicApi;
+    using GooglePlayGames.BasicApi.Quests;
+    using GooglePlayGames.BasicApi.SavedGame;
+    using GooglePlayGames.Native.PInvoke;
+    using UnityEngine.SocialPlatforms;
+
+    /// <summary>
+    /// Internal interface that needs to be implemented by concrete client
+    /// implementations of Google Play Game Services.
+    ///
+    /// <para>This interface is internal as it would not be used publically.</para>
+    /// </summary>
+    internal interface IClientImpl
+    {
+        Native.PInvoke.PlatformConfiguration CreatePlatformConfiguration(PlayGamesClientConfiguration clientConfig);
+
+        TokenClient CreateTokenClient(bool reset);
+
+        void GetPlayerStats(
+            global::System.IntPtr apiClientPtr,
+            Action<CommonStatusCodes, PlayerStats> callback);
+
+	void SetGravityForPopups(global::System.IntPtr apiClient, Gravity gravity);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups
+{
+    public enum AbilityType
+    {
+        Blowfish, Krunchy, Mochi, SushiMaker, Volcano, Max, None
+    }
+}

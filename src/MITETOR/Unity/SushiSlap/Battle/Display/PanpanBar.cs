@@ -1,0 +1,11 @@
+using UnityEngine;
+
+using MITETOR.Unity.SushiSlap.Scene;
+using MITETOR.Unity.SushiSlap.TouchInteraction;
+
+namespace MITETOR.Unity.SushiSlap.Battle.Display
+{
+	public class PanpanBar : TouchInteractable
+	{
+	}
+}

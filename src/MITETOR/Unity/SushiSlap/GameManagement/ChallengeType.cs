@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace MITETOR.Unity.SushiSlap.GameManagement
+{
+    public enum ChallengeType { Adblocker, Diablo, Ninja, Pancallo, Scorpion, Seaform, SuperSalmon, NumberOfChallenges }
+}

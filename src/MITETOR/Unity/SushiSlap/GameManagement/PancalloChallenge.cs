@@ -1,0 +1,10 @@
+namespace MITETOR.Unity.SushiSlap.GameManagement
+{
+    public class PancalloChallenge : Challenge
+    {
+        public PancalloChallenge () : base (ChallengeType.Pancallo, SkinType.Panccolo, 300)
+        {
+
+        }
+    }
+}
