@@ -2,10 +2,7 @@ namespace GooglePlayGames
 {
     using System;
     using GooglePlayGames.BasicApi;
-    using GooglePlayGames.BasicApi.Quests;
-    using GooglePlayGames.BasicApi.SavedGame;
     using GooglePlayGames.Native.PInvoke;
-    using UnityEngine.SocialPlatforms;
 
     /// <summary>
     /// Internal interface that needs to be implemented by concrete client

@@ -5,7 +5,6 @@
 using MITETOR.Unity.SushiSlap.GameManagement;
 using MITETOR.Unity.SushiSlap.TouchInteraction;
 using UnityEngine;
-using UnityEngine.Assertions.Must;
 using UnityEngine.UI;
 
 namespace MITETOR.Unity.SushiSlap {

@@ -66,7 +66,7 @@ namespace MITETOR.Unity.SushiSlap.Battle
             ninja = true;
 
             powerupEffects = new Dictionary<AbilityType, GameObject>();
-            for (AbilityType iType = AbilityType.Blowfish; iType <= AbilityType.Pufferfish; iType++)
+            for (AbilityType iType = AbilityType.Blowfish; iType <= AbilityType.Volcano; iType++)
             {
                 GameObject newEffect = GameObject.FindWithTag(iType.ToString() + " Effect");
                 powerupEffects.Add(iType, newEffect);
@@ -192,7 +192,7 @@ namespace MITETOR.Unity.SushiSlap.Battle
                 challenge.NextWave();
             }
 
-            StartCoroutine(SceneTransitionManager.instance.GoToScene(nextScene)); //courtesy of SceneButton.cs, which performs largely the same function.
+            StartCoroutine(SceneTransitionManager.instance.GoToScene(nextScene, false)); //courtesy of SceneButton.cs, which performs largely the same function.
         }
 
         /// <summary>Ends battle stage</summary>

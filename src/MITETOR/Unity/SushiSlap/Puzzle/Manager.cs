@@ -3,7 +3,6 @@
  * effect. PlaceEnemies is public and can also be called directly.
  */
 using UnityEngine;
-using MITETOR.Unity.SushiSlap.Battle.Decorations;
 using MITETOR.Unity.SushiSlap.Battle.Defenses;
 using MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups;
 using MITETOR.Unity.SushiSlap.Battle.Enemies;

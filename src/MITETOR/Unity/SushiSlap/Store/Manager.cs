@@ -269,7 +269,7 @@ namespace MITETOR.Unity.SushiSlap.Store
 			while(state == States.Selection)
 			{
 				
-				Animator current = selectionAnimators.GetValue();
+				Animator current = selectionAnimators.GetValue(true);
 
 				yield return new WaitForEndOfFrame();
 				

@@ -1,7 +1,5 @@
 using UnityEngine;
 using MITETOR.Unity.SushiSlap.TouchInteraction;
-using MITETOR.Extensions;
-using MITETOR.Unity.Extensions;
 using MITETOR.Unity.SushiSlap.GameManagement;
 using MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups;
 using MITETOR.Unity.SushiSlap.Store;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using MITETOR.Unity.SushiSlap.Scene;
 using MITETOR.Unity.SushiSlap.TouchInteraction;
 
 namespace MITETOR.Unity.SushiSlap.Battle.Display

@@ -11,7 +11,6 @@ using MITETOR.Unity.SushiSlap.Battle.Spawning;
 using MITETOR.Unity.SushiSlap.Battle.Sushi;
 using MITETOR.Unity.SushiSlap.Breakdown;
 using MITETOR.Unity.SushiSlap.CameraEffects;
-using MITETOR.Unity.SushiSlap.Scene;
 using MITETOR.Unity.SushiSlap.TouchInteraction;
 
 namespace MITETOR.Unity.SushiSlap.Battle.Enemies

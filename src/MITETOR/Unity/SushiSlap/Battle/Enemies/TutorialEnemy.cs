@@ -30,7 +30,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Enemies
         {
             Invoke("Respawn", 1);
 
-            if (tutorial.stage < TutorialManager.Stage.Finish)
+            if (tutorial.stage < TutorialManager.TutorialStage.Finished)
             {
                 transform.position = tutorialPosition;
             }

@@ -1,5 +1,4 @@
 using MITETOR.Unity.SushiSlap.GameManagement;
-using MITETOR.Unity.Sprites;
 using UnityEngine;
 using UnityEngine.UI;
 

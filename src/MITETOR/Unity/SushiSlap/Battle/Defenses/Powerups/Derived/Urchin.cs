@@ -1,6 +1,5 @@
 using MITETOR.Unity.SushiSlap.GameManagement;
 using MITETOR.Unity.Math;
-using MITETOR.Unity.Sprites;
 using UnityEngine;
 using UnityEngine.UI;
 
