@@ -91,7 +91,7 @@ namespace MITETOR.Unity.Math
 
                 return Mathf.Atan2(direction2.y, direction2.x) <= Mathf.Atan2(direction1.y, direction1.x) ? true : false;
             }
-            else if (Mathf.Abs(startQuadrant - endQuadrant) > 1)
+            else if (Mathf.Abs(startQuadrant - endQuadrant) == 2)
             {
                 Vector2 midpoint = Midpoint(start, end);
                 int midpointQuad = Quadrant(midpoint, reference);

@@ -1,0 +1,61 @@
+// Starts the Player's scenes for a test: a fresh data folder, the game's static state as at a
+// new start, and a saved game written first with GamePersistenceUtil when the test needs one.
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using MITETOR.Unity.SushiSlap.GameManagement;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	public static class World
+	{
+		public static string NewDataDir() => Directory.CreateTempSubdirectory("game-test-").FullName;
+
+		/// <summary>Puts every static field of the game back as a new process has it.</summary>
+		public static void ResetGameStatics()
+		{
+			foreach (Type t in typeof(GameData).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					if (f.IsLiteral || f.IsInitOnly) { if (f.GetValue(null) is IList l && !(l is Array)) l.Clear(); continue; }
+					object v = f.GetValue(null);
+					if (f.FieldType == typeof(bool)) f.SetValue(null, false);
+					else if (v is UnityEngine.Object || v is GameData) f.SetValue(null, null);
+					else if (v is IDictionary d) d.Clear();
+					else if (v is IList l && !(l is Array)) l.Clear();
+					else if (v is Array a) foreach (object e in a) if (e is IList el) el.Clear();
+				}
+		}
+
+		/// <summary>Writes a saved game into the folder as the game itself saves it.</summary>
+		public static void Save(string dir, GameData data)
+		{
+			ResetGameStatics();
+			Application.persistentDataPath = dir;
+			typeof(GamePersistenceUtil).GetField("_currentGameData", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, data);
+			GamePersistenceUtil.SaveGame();
+		}
+
+		/// <summary>A saved game whose battle tutorial is done.</summary>
+		public static GameData Veteran(Action<GameData> change = null)
+		{
+			var data = new GameData { isBattleTutorialCompleted = true };
+			change?.Invoke(data);
+			return data;
+		}
+
+		public static Player.Session Start(string scene = "Loading", GameData save = null, string dir = null, int seed = 1, int width = 1920, int height = 1080)
+		{
+			dir = dir ?? NewDataDir();
+			if (save != null) Save(dir, save);
+			ResetGameStatics();
+			return new Player.Session(dir, scene, seed, width, height);
+		}
+
+		public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+		public static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+	}
+}
