@@ -20,13 +20,15 @@ namespace Game.Tests
 			foreach (Type t in typeof(GameData).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				{
-					if (f.IsLiteral || f.IsInitOnly) { if (f.GetValue(null) is IList l && !(l is Array)) l.Clear(); continue; }
+					Type ft = f.FieldType;
+					bool collection = typeof(IList).IsAssignableFrom(ft) || typeof(IDictionary).IsAssignableFrom(ft);
+					bool state = ft == typeof(bool) || typeof(UnityEngine.Object).IsAssignableFrom(ft) || ft == typeof(GameData);
+					if (f.IsLiteral || !(collection || state && !f.IsInitOnly)) continue;
+					if (state) { f.SetValue(null, ft == typeof(bool) ? (object)false : null); continue; }
 					object v = f.GetValue(null);
-					if (f.FieldType == typeof(bool)) f.SetValue(null, false);
-					else if (v is UnityEngine.Object || v is GameData) f.SetValue(null, null);
-					else if (v is IDictionary d) d.Clear();
-					else if (v is IList l && !(l is Array)) l.Clear();
-					else if (v is Array a) foreach (object e in a) if (e is IList el) el.Clear();
+					if (v is Array a) { foreach (object e in a) (e as IList)?.Clear(); }
+					else if (v is IList l) l.Clear();
+					else (v as IDictionary)?.Clear();
 				}
 		}
 
