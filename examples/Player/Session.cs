@@ -15,7 +15,8 @@ namespace Player
 	public class Session
 	{
 		public const float Frame = 1f / 60f;
-		int nextFinger;
+		/// <summary>A device gives a new touch the lowest free finger id; the Session holds one touch at a time.</summary>
+		const int Finger = 0;
 		readonly TextWriter output;
 
 		public Session(string dataDir, string scene = "Loading", int? seed = null, int width = 1920, int height = 1080, TextWriter output = null)
@@ -45,7 +46,7 @@ namespace Player
 
 		public void Tap(Vector2 screen)
 		{
-			int id = nextFinger++;
+			int id = Finger;
 			Step(new[] { new Touch { fingerId = id, position = screen, phase = TouchPhase.Began, tapCount = 1 } });
 			Step(new[] { new Touch { fingerId = id, position = screen, phase = TouchPhase.Ended, tapCount = 1 } });
 		}
@@ -54,7 +55,7 @@ namespace Player
 
 		public void Drag(string from, string to, int frames = 8)
 		{
-			int id = nextFinger++;
+			int id = Finger;
 			Vector2 a = ScreenPointOf(from), b = ScreenPointOf(to), last = a;
 			Step(new[] { new Touch { fingerId = id, position = a, phase = TouchPhase.Began } });
 			for (int i = 1; i <= frames; i++)
@@ -75,14 +76,14 @@ namespace Player
 		public void Send(string objectName, string method, string arg = null)
 		{
 			GameObject go = Engine.FindGameObject(objectName) ?? throw new ArgumentException("No active object named " + objectName);
-			object value = null;
-			if (arg != null)
-			{
-				Type type = go.GetComponents<MonoBehaviour>().Select(b => FindMethod(b.GetType(), method)).FirstOrDefault(m => m != null)
-					?.GetParameters().FirstOrDefault()?.ParameterType;
-				value = Convert(arg, type);
-			}
-			go.SendMessage(method, value);
+			var receivers = go.GetComponents<Component>().Where(c => !(c is Transform) && FindMethod(c.GetType(), method) != null).ToList();
+			Component target = receivers.FirstOrDefault(c => c is MonoBehaviour) ?? receivers.FirstOrDefault();
+			MethodInfo found = target != null ? FindMethod(target.GetType(), method) : null;
+			object value = arg != null ? Convert(arg, found?.GetParameters().FirstOrDefault()?.ParameterType) : null;
+			if (target == null || target is MonoBehaviour) { go.SendMessage(method, value); return; }
+			// A plain component (an animation event's receiver) is called directly; an exception is logged.
+			try { found.Invoke(target, found.GetParameters().Length == 0 ? null : new[] { value }); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 		}
 
 		static MethodInfo FindMethod(Type t, string name)
@@ -99,8 +100,10 @@ namespace Player
 		static object Convert(string arg, Type type)
 		{
 			if (type == null || type == typeof(string) || type == typeof(object)) return arg;
-			if (typeof(GameObject).IsAssignableFrom(type)) return Engine.FindGameObject(arg);
-			if (typeof(Component).IsAssignableFrom(type)) return Engine.FindGameObject(arg)?.GetComponent(type);
+			GameObject named = Engine.FindGameObject(arg) ?? Engine.AllGameObjects().FirstOrDefault(g => g.name == arg);
+			if (typeof(GameObject).IsAssignableFrom(type)) return named;
+			if (typeof(Component).IsAssignableFrom(type)) return named?.GetComponent(type);
+			if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(arg);
 			if (type.IsEnum) return Enum.Parse(type, arg);
 			return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
 		}
@@ -156,7 +159,13 @@ namespace Player
 					Drag(string.Join(" ", w.Skip(1).Take(to - 1)), string.Join(" ", w.Skip(to + 1)));
 					break;
 				case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), w.Length > 2 ? num(2) : Frame); break;
-				case "send": Send(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
+				case "send":
+					// The object's name may have spaces: the longest run of words that names an object.
+					if (w.Length < 3) throw new ArgumentException("send OBJECT METHOD [ARG]");
+					int m = Enumerable.Range(2, w.Length - 2).Reverse().FirstOrDefault(i => Engine.FindGameObject(string.Join(" ", w.Skip(1).Take(i - 1))) != null);
+					if (m == 0) m = 2;
+					Send(string.Join(" ", w.Skip(1).Take(m - 1)), w[m], w.Length > m + 1 ? string.Join(" ", w.Skip(m + 1)) : null);
+					break;
 				case "show": output?.Write(Show()); break;
 				case "quit": return false;
 				default: throw new ArgumentException("Unknown command: " + w[0]);

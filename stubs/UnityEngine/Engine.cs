@@ -93,6 +93,7 @@ namespace UnityEngine
 			Broadcast("Update");
 			RunCoroutinesAndInvokes();
 			Broadcast("LateUpdate");
+			Render();
 			foreach (var c in endOfFrame.ToList()) { endOfFrame.Remove(c); if (c.Alive) c.Step(); }
 			ProcessDestroys();
 			if (pendingScene != null) LoadPendingScene();
@@ -130,6 +131,19 @@ namespace UnityEngine
 		{
 			foreach (var b in LiveBehaviours())
 				if (b.enabled && b.started && !b.destroyed && b.gameObject.activeInHierarchy) Call(b, message, null, false);
+		}
+
+		/// <summary>Each enabled camera renders: OnPreCull, then OnRenderImage(source, destination), to the behaviours on it.</summary>
+		static void Render()
+		{
+			foreach (var b in LiveBehaviours())
+			{
+				if (!b.enabled || !b.started || b.destroyed || !(b.GetComponent<Camera>() is Camera cam) || !cam.enabled) continue;
+				Call(b, "OnPreCull", null, false);
+				MethodInfo m = b.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				try { m?.Invoke(b, new object[] { new RenderTexture(), new RenderTexture() }); }
+				catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
+			}
 		}
 
 		static void RunStarts()

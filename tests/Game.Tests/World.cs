@@ -21,14 +21,14 @@ namespace Game.Tests
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				{
 					Type ft = f.FieldType;
-					bool collection = typeof(IList).IsAssignableFrom(ft) || typeof(IDictionary).IsAssignableFrom(ft);
+					bool collection = typeof(ICollection).IsAssignableFrom(ft);
 					bool state = ft == typeof(bool) || typeof(UnityEngine.Object).IsAssignableFrom(ft) || ft == typeof(GameData);
 					if (f.IsLiteral || !(collection || state && !f.IsInitOnly)) continue;
 					if (state) { f.SetValue(null, ft == typeof(bool) ? (object)false : null); continue; }
 					object v = f.GetValue(null);
 					if (v is Array a) { foreach (object e in a) (e as IList)?.Clear(); }
 					else if (v is IList l) l.Clear();
-					else (v as IDictionary)?.Clear();
+					else v?.GetType().GetMethod("Clear", Type.EmptyTypes)?.Invoke(v, null);
 				}
 		}
 

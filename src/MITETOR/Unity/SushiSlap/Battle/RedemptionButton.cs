@@ -27,6 +27,7 @@ namespace MITETOR.Unity.SushiSlap.Battle
 			{
 				Advertisement.Show("rewardedVideo");
 
+				Manager.IsRedepmtion = true;
 				Panpan.instance.CleanUpAndLeave("MainStageTest", true);
 
 			}

@@ -71,7 +71,7 @@ namespace MITETOR.Unity.SushiSlap.CameraEffects
 			{
 				this.chromaticAberration = chromaticAberration;
 			}
-			chromator.chromaticAberration = chromaticAberration;
+			chromator.chromaticAberration = this.chromaticAberration;
 			StartShake(duration, degree, frequency);
 		}
 

@@ -45,7 +45,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Enemies
 
                 if (tutorial != null)
                 {
-                    tutorial.ConfirmEndOfSlap();
+                    tutorial.ConfirmEndOfSlap(true);
                 }
             }
         }
