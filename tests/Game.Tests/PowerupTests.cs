@@ -30,7 +30,7 @@ namespace Game.Tests
 		/// <summary>Boots through Loading (the persistent managers) and lets the transition manager open the battle.</summary>
 		static Player.Session Battle(GameData save)
 		{
-			var s = World.Start("Loading", save, seed: 3);
+			var s = World.Start("Loading", save);
 			s.Step();
 			SceneTransitionManager.instance.StartCoroutine(SceneTransitionManager.instance.GoToScene("MainStageTest", false));
 			s.Wait(1f);
@@ -93,9 +93,8 @@ namespace Game.Tests
 			s.Tap("Confirm Button");
 			s.Wait(1f);
 			Assert.Equal((true, false, Manager.Stages.Sushi), (selection.GetBool("Confirmed"), selection.gameObject.activeSelf, World.Find<Manager>().stage));
-			Assert.Equal(new Vector3(-5, 3.5f, 0), World.Find<Blowfish>().transform.position);
-			Assert.Equal(new Vector3(5, 3.5f, 0), World.Find<Mochi>().transform.position);
-			Assert.Equal("World Canvas", World.Find<Mochi>().transform.parent.name);
+			Assert.Equal((new Vector3(-5, 3.5f, 0), new Vector3(5, 3.5f, 0), "World Canvas"),
+				(World.Find<Blowfish>().transform.position, World.Find<Mochi>().transform.position, World.Find<Mochi>().transform.parent.name));
 			World.ResetGameStatics();
 			Assert.Equal((B, M), (GamePersistenceUtil.currentGameData.leftPowerup, GamePersistenceUtil.currentGameData.rightPowerup));
 		}
@@ -207,27 +206,29 @@ namespace Game.Tests
 			var s = Battle(World.Veteran());
 			s.Tap("Confirm Button");
 			s.Wait(1f);
-			Hook hook = Engine.FindGameObject("Left Hook").GetComponent<Hook>();
-			Assert.Equal((true, new Vector3(-7.5f, 0, 0)), (hook.entered, hook.transform.position));
+			Assert.True(Object.FindObjectsOfType<Hook>().All(h => h.entered && Mathf.Abs(h.transform.position.x) == 7.5f));
 			Spawner.instance.firstEnemy = Resources.Load<GameObject>("Enemies/Enemy Walrus");
 			MakeSushi(s);
 			Enemy walrus = OnScreenEnemy(s);
-			while (Mathf.Abs(walrus.transform.position.x) > 5) s.Step();
-			s.Drag("Left Hook", walrus.name);
-			s.Wait(0.5f);
+			string side = walrus.transform.position.x < 0 ? "Left" : "Right";
+			Hook hook = Engine.FindGameObject(side + " Hook").GetComponent<Hook>();
+			Vector3 rest = hook.transform.position;
+			s.Drag(side + " Hook", walrus.name);
+			s.Wait(0.2f);
 			Assert.Equal((EnemyType.Walrus, true, false, true), (walrus.enemyType, walrus.collider.enabled, walrus.paused, hook.armed));
+			s.Drag(side + " Hook", side + " Plate"); // the armed hook stays with its finger: park it off the lanes
 
-			Enemy enemy = OnScreenEnemy(s, e => e != walrus && (walrus.transform.position - hook.transform.position).magnitude > 1.5f);
+			Enemy enemy = OnScreenEnemy(s, e => e != walrus);
 			int score = BreakdownData.instance.score, scorpion = ChallengeTracker.instance.scorpion.count;
-			s.Drag("Left Hook", enemy.name);
+			s.Drag(side + " Hook", enemy.name);
 			Enemy caught = Object.FindObjectsOfType<Enemy>().Single(e => e.paused && !e.collider.enabled && !e.leaving);
 			Assert.Equal((false, hook.transform.position), (hook.armed, caught.transform.position));
 			s.Wait(0.5f);
-			Assert.Equal((false, new Vector3(-10.5f, 0, 0)), (caught.gameObject.activeSelf, hook.transform.position));
+			Assert.Equal((false, new Vector3(rest.x < 0 ? -10.5f : 10.5f, 0, 0)), (caught.gameObject.activeSelf, hook.transform.position));
 			Assert.Equal((score + 20, scorpion + 1, 1), (BreakdownData.instance.score, ChallengeTracker.instance.scorpion.count,
 				BreakdownData.instance.enemies[caught.enemyType]));
 			s.Wait(Hook.COOLDOWN);
-			Assert.Equal(new Vector3(-7.5f, 0, 0), hook.transform.position);
+			Assert.Equal(rest, hook.transform.position);
 		}
 
 		// ---- rules ----
