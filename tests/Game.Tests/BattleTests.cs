@@ -23,16 +23,7 @@ namespace Game.Tests
 {
 	public class BattleTests
 	{
-		/// <summary>Boots through Loading (the persistent managers) and lets the transition manager open the battle.</summary>
-		static Player.Session Battle(GameData save)
-		{
-			var s = World.Start("Loading", save);
-			s.Step();
-			SceneTransitionManager.instance.StartCoroutine(SceneTransitionManager.instance.GoToScene("MainStageTest", false));
-			s.Wait(1f);
-			Assert.Equal("MainStageTest", World.Scene);
-			return s;
-		}
+		static Player.Session Battle(GameData save) => World.Open("MainStageTest", save);
 
 		/// <summary>The battle after confirming the powerup choice with no powerups: the sushi stage.</summary>
 		static Player.Session SushiStage(GameData save)
@@ -41,12 +32,6 @@ namespace Game.Tests
 			s.Tap("Confirm Button");
 			s.Wait(1f);
 			return s;
-		}
-
-		static void MakeSushi(Player.Session s, int combos = 1)
-		{
-			for (int i = 0; i < combos; i++)
-				foreach (string ingredient in new[] { "Nori", "Rice", "Protein" }) { s.Tap(ingredient); s.Wait(0.1f); }
 		}
 
 		static List<Enemy> Enemies() => Object.FindObjectsOfType<Enemy>().Where(e => !(e is TutorialEnemy)).ToList();
@@ -86,12 +71,12 @@ namespace Game.Tests
 			Assert.Equal(Manager.Stages.Sushi, manager.stage);
 			Assert.Equal((true, false), (Engine.FindGameObject("Nori") != null, Engine.FindGameObject("Rice") != null));
 			Assert.All(Object.FindObjectsOfType<Hook>(), h => Assert.True(h.entered));
-			MakeSushi(s, 5);
+			World.MakeSushi(s, 5);
 			Assert.Equal(Manager.Stages.Enemies, manager.stage);
 			BreakdownData data = BreakdownData.instance;
 			for (int i = 0; i < 300 && manager.stage != Manager.Stages.End; i++)
 			{
-				if (SushiManager.instance.sushi < 2) MakeSushi(s);
+				if (SushiManager.instance.sushi < 2) World.MakeSushi(s);
 				Enemy target = Enemies().Where(e => e.collider.enabled && Mathf.Abs(e.transform.position.x) < 8.5f).OrderBy(e => e.transform.position.magnitude).FirstOrDefault();
 				if (target != null) Slap(s, target);
 				s.Wait(0.2f);
@@ -114,11 +99,11 @@ namespace Game.Tests
 			var s = SushiStage(World.Veteran());
 			SushiManager sushi = SushiManager.instance;
 			BreakdownData data = BreakdownData.instance;
-			MakeSushi(s);
+			World.MakeSushi(s);
 			Assert.Equal((3, "3", 5), (sushi.sushi, GameObject.Find("Sushi Count").GetComponent<Text>().text, data.score));
-			MakeSushi(s, 4);
+			World.MakeSushi(s, 4);
 			Assert.Equal((15, 25, 0), (sushi.sushi, data.score, ChallengeTracker.instance.pancallo.count));
-			MakeSushi(s);
+			World.MakeSushi(s);
 			Assert.Equal((15, 27, 1), (sushi.sushi, data.score, ChallengeTracker.instance.pancallo.count));
 			s.Tap("Nori");
 			Assert.Equal(Ingredient.Types.Rice, sushi.current);
@@ -131,7 +116,7 @@ namespace Game.Tests
 		public void J8_ASlapSpendsASushiAndHurtsOrKillsTheEnemyAndWithoutSushiNothingIsSlapped()
 		{
 			var s = SushiStage(World.Veteran());
-			MakeSushi(s);
+			World.MakeSushi(s);
 			SushiManager sushi = SushiManager.instance;
 			BreakdownData data = BreakdownData.instance;
 			var tentacle = World.Find<Tentacle>();
@@ -170,7 +155,7 @@ namespace Game.Tests
 			var s = SushiStage(World.Veteran());
 			Spawner spawner = Spawner.instance;
 			spawner.firstEnemy = Resources.Load<GameObject>("Enemies/Enemy Geist");
-			MakeSushi(s);
+			World.MakeSushi(s);
 			spawner.firstEnemy = Resources.Load<GameObject>("Enemies/Enemy Shifter");
 			var geist = Enemies().OfType<Geist>().Single();
 			List<GeistClone> clones = Enemies().OfType<GeistClone>().ToList();
@@ -213,7 +198,7 @@ namespace Game.Tests
 			s.Wait(1f); // the hurt shown at the start puts touches to sleep for its clip
 			s.Tap("Confirm Button");
 			s.Wait(1f);
-			MakeSushi(s, 6);
+			World.MakeSushi(s, 6);
 			Assert.Equal(1, ChallengeTracker.instance.pancallo.count);
 			Until(s, () => panpan.health == 1);
 			Assert.Equal((1, true), (tentacles(), panpan.hurtAnimator.gameObject.activeSelf));
@@ -281,7 +266,7 @@ namespace Game.Tests
 		public void AFrozenEnemyShattersAtTheSlapWithoutSpendingSushi()
 		{
 			var s = SushiStage(World.Veteran());
-			MakeSushi(s);
+			World.MakeSushi(s);
 			Enemy enemy = WaitForEnemy(s, e => true);
 			enemy.powerupInteraction.Freeze();
 			enemy.TakeDamage(Tentacle.DAMAGE, World.Find<Tentacle>().tip.gameObject);

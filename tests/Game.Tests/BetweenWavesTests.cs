@@ -27,22 +27,7 @@ namespace Game.Tests
 
 		static bool Active(string name) => Engine.FindGameObject(name) != null;
 
-		/// <summary>Boots through Loading (the persistent managers) and goes straight to a scene.</summary>
-		static Player.Session Open(string scene, GameData save, System.Action before = null)
-		{
-			var s = World.Start("Loading", save);
-			s.Step();
-			before?.Invoke();
-			SceneTransitionManager.instance.StartCoroutine(SceneTransitionManager.instance.GoToScene(scene, false));
-			s.Wait(2);
-			Assert.Equal(scene, World.Scene);
-			return s;
-		}
-
-		static void MakeSushi(Player.Session s)
-		{
-			foreach (string ingredient in new[] { "Nori", "Rice", "Protein" }) { s.Tap(ingredient); s.Wait(0.1f); }
-		}
+		static Player.Session Open(string scene, GameData save, System.Action before = null) => World.Open(scene, save, before, 2f);
 
 		/// <summary>Confirms no powerups and slaps the nearest enemy until the wave is won; returns the wave's score.</summary>
 		static int Win(Player.Session s)
@@ -52,7 +37,7 @@ namespace Game.Tests
 			s.Wait(1);
 			for (int i = 0; i < 400 && manager.stage != Manager.Stages.End; i++)
 			{
-				if (SushiManager.instance.sushi < 2) MakeSushi(s);
+				if (SushiManager.instance.sushi < 2) World.MakeSushi(s);
 				Enemy target = Object.FindObjectsOfType<Enemy>().Where(e => !(e is TutorialEnemy) && e.collider.enabled && Mathf.Abs(e.transform.position.x) < 8.5f)
 					.OrderBy(e => e.transform.position.magnitude).FirstOrDefault();
 				if (target != null) s.Tap(Camera.main.WorldToScreenPoint(target.transform.position));
@@ -73,9 +58,7 @@ namespace Game.Tests
 			if (!GameData.current.ContainsWave(data.wave)) GameData.current.campaignWaveScores.Add(new CampaignWaveRecord(data.wave));
 			PlayerStats.instance.wave++;
 			SceneTransitionManager.instance.state = SceneTransitionManager.States.Battle;
-			SceneTransitionManager.instance.StartCoroutine(SceneTransitionManager.instance.GoToScene("Breakdown", false));
-			s.Wait(1);
-			Assert.Equal("Breakdown", World.Scene);
+			World.GoTo(s, "Breakdown");
 			return s;
 		}
 
@@ -178,7 +161,7 @@ namespace Game.Tests
 			var s = Open("MainStageTest", World.Veteran(d => d.tentaclesLeft = 1));
 			s.Tap("Confirm Button");
 			s.Wait(1);
-			while (!Panpan.instance.dead) { if (SushiManager.instance.sushi < 1) MakeSushi(s); s.Wait(0.5f); }
+			while (!Panpan.instance.dead) { if (SushiManager.instance.sushi < 1) World.MakeSushi(s); s.Wait(0.5f); }
 			s.Wait(0.5f);
 			int ads = Ads();
 			s.Tap("Redemption Button");

@@ -66,9 +66,7 @@ namespace Game.Tests
 			Assert.NotNull(World.Find<AdManager>());
 			s.Wait(1.2f);
 			Assert.Equal("Intro", World.Scene);
-			SceneTransitionManager.instance.StartCoroutine(SceneTransitionManager.instance.GoToScene("MainStageTest", false));
-			s.Wait(1f);
-			Assert.Equal("MainStageTest", World.Scene);
+			World.GoTo(s, "MainStageTest");
 			return s;
 		}
 

@@ -27,15 +27,7 @@ namespace Game.Tests
 		static GameData Ranked(params (AbilityType type, int rank)[] ranks)
 			=> World.Veteran(d => { foreach (var (type, rank) in ranks) d.ChangePowerupRank(type, rank); });
 
-		/// <summary>Boots through Loading (the persistent managers) and lets the transition manager open the battle.</summary>
-		static Player.Session Battle(GameData save)
-		{
-			var s = World.Start("Loading", save);
-			s.Step();
-			SceneTransitionManager.instance.StartCoroutine(SceneTransitionManager.instance.GoToScene("MainStageTest", false));
-			s.Wait(1f);
-			return s;
-		}
+		static Player.Session Battle(GameData save) => World.Open("MainStageTest", save);
 
 		static AbilityType Shown(string side) => (AbilityType)Engine.FindGameObject(side + " Powerup Selection").GetComponent<PowerupSelection>().powerupType;
 
@@ -48,11 +40,6 @@ namespace Game.Tests
 				if (e != null) return e;
 			}
 			throw new System.TimeoutException("no enemy came");
-		}
-
-		static void MakeSushi(Player.Session s)
-		{
-			foreach (string ingredient in new[] { "Nori", "Rice", "Protein" }) { s.Tap(ingredient); s.Wait(0.1f); }
 		}
 
 		/// <summary>The battle's sushi stage with the powerup at that rank chosen on the left, and the placed powerup.</summary>
@@ -103,7 +90,7 @@ namespace Game.Tests
 		public void J12_BlowfishPushesBackAndStunsTheEnemiesWithinItsRadius()
 		{
 			var (s, blowfish) = Armed<Blowfish>(AbilityType.Blowfish, 1);
-			MakeSushi(s);
+			World.MakeSushi(s);
 			Enemy enemy = OnScreenEnemy(s, e => FromPanpan(e) < Blowfish.Radius - 0.5f);
 			s.Tap(blowfish.name);
 			Assert.True(Blowfish.Activated && Engine.FindGameObject("Blowfish Effect") != null);
@@ -118,7 +105,7 @@ namespace Game.Tests
 		{
 			var (s, krunchy) = Armed<Krunchy>(AbilityType.Krunchy, 4);
 			var fill = krunchy.image.GetComponent<Image>();
-			MakeSushi(s);
+			World.MakeSushi(s);
 			OnScreenEnemy(s);
 			s.Wait(1.5f);
 			var enemies = Object.FindObjectsOfType<Enemy>().Where(e => !(e is TutorialEnemy) && e.collider.enabled).ToList();
@@ -143,7 +130,7 @@ namespace Game.Tests
 		public void J12_MochiSlowsTheEnemiesWithColdBreathsAndRampsItsFrostUpAndDown()
 		{
 			var (s, mochi) = Armed<Mochi>(AbilityType.Mochi, 1);
-			MakeSushi(s);
+			World.MakeSushi(s);
 			Enemy enemy = OnScreenEnemy(s);
 			float stride = Stride(s, enemy);
 			s.Tap(mochi.name);
@@ -164,7 +151,7 @@ namespace Game.Tests
 		public void J12_VolcanoBurnsTheEnemiesNearPanpanAndShakesTheCamera()
 		{
 			var (s, volcano) = Armed<Volcano>(AbilityType.Volcano, 1);
-			MakeSushi(s);
+			World.MakeSushi(s);
 			Enemy enemy = OnScreenEnemy(s, e => FromPanpan(e) < Volcano.Radius - 0.5f);
 			float health = enemy.health;
 			s.Tap(volcano.name);
@@ -190,7 +177,7 @@ namespace Game.Tests
 			Assert.Equal((2, "2"), (maker.sushi, count.text));
 			s.Wait(SushiMaker.Frequency * SushiMaker.MaxSushi);
 			Assert.Equal((SushiMaker.MaxSushi, "15"), (maker.sushi, count.text));
-			MakeSushi(s);
+			World.MakeSushi(s);
 			for (int slaps = 0; slaps < 3; slaps++)
 			{
 				Enemy enemy = OnScreenEnemy(s, e => !e.dead);
@@ -208,7 +195,7 @@ namespace Game.Tests
 			s.Wait(1f);
 			Assert.True(Object.FindObjectsOfType<Hook>().All(h => h.entered && Mathf.Abs(h.transform.position.x) == 7.5f));
 			Spawner.instance.firstEnemy = Resources.Load<GameObject>("Enemies/Enemy Walrus");
-			MakeSushi(s);
+			World.MakeSushi(s);
 			Enemy walrus = OnScreenEnemy(s);
 			string side = walrus.transform.position.x < 0 ? "Left" : "Right";
 			Hook hook = Engine.FindGameObject(side + " Hook").GetComponent<Hook>();

@@ -25,13 +25,7 @@ namespace Game.Tests
             return s;
         }
 
-        // The transition manager opens the battle, as the enemy intro does.
-        static void ToBattle(Player.Session s)
-        {
-            SceneTransitionManager.instance.StartCoroutine(SceneTransitionManager.instance.GoToScene("MainStageTest", false));
-            s.Wait(1f);
-            Assert.Equal("MainStageTest", World.Scene);
-        }
+        static void ToBattle(Player.Session s) => World.GoTo(s, "MainStageTest");
 
         static void Arrow(Player.Session s, string side) { s.Tap(side + " Skin Arrow"); s.Wait(1.2f); }
 
@@ -98,12 +92,6 @@ namespace Game.Tests
             s.Wait(1f);
         }
 
-        static void MakeSushi(Player.Session s, int combos)
-        {
-            for (int i = 0; i < combos; i++)
-                foreach (string ingredient in new[] { "Nori", "Rice", "Protein" }) { s.Tap(ingredient); s.Wait(0.1f); }
-        }
-
         static ChallengeRecord Saved(ChallengeType type)
         {
             GamePersistenceUtil.LoadGame();
@@ -119,7 +107,7 @@ namespace Game.Tests
             s.Step();
             ToBattle(s);
             StartSushi(s);
-            MakeSushi(s, 6);
+            World.MakeSushi(s, 6);
             Assert.Equal(1, Saved(ChallengeType.Pancallo).count);
             HookAnEnemy(s, "Left Hook");
             Assert.Equal(1, Saved(ChallengeType.Scorpion).count);
@@ -132,7 +120,7 @@ namespace Game.Tests
             ToBattle(s);
             ChallengeTracker.instance.superSalmon.Increment(); // nothing in the game counts it
             StartSushi(s);
-            MakeSushi(s, 1);
+            World.MakeSushi(s, 1);
             for (int i = 0; i < 3600 && !Panpan.instance.dead; i++) s.Step();
             s.Wait(0.5f);
             s.Tap("Game Over Button");

@@ -18,18 +18,9 @@ namespace Game.Tests
 		/// <summary>A new game's battle, opened through the transition manager; its Intro clip played and the sushi begun.</summary>
 		static Player.Session Tutorial()
 		{
-			var s = World.Start("Loading", new GameData());
-			s.Step();
-			SceneTransitionManager.instance.StartCoroutine(SceneTransitionManager.instance.GoToScene("MainStageTest", false));
-			s.Wait(4f);
+			var s = World.Open("MainStageTest", new GameData(), wait: 4f);
 			Assert.Equal(Stage.Intro, TutorialManager.instance.stage);
 			return s;
-		}
-
-		static void MakeSushi(Player.Session s, int combos)
-		{
-			for (int i = 0; i < combos; i++)
-				foreach (string ingredient in new[] { "Nori", "Rice", "Protein" }) { s.Tap(ingredient); s.Wait(0.1f); }
 		}
 
 		static void Slap(Player.Session s, int times)
@@ -49,13 +40,13 @@ namespace Game.Tests
 			SushiManager sushi = SushiManager.instance;
 			Manager manager = World.Find<Manager>();
 			Assert.Equal((Stage.Intro, Manager.Stages.Tutorial), (tutorial.stage, manager.stage));
-			MakeSushi(s, 2);
+			World.MakeSushi(s, 2);
 			Assert.Equal((Stage.Slap, 6), (tutorial.stage, sushi.sushi));
 			s.Tap("Nori");
 			Assert.Equal(Ingredient.Types.Nori, sushi.current);
 			s.Wait(3f);
 			Assert.Equal(4, Object.FindObjectsOfType<TutorialEnemy>().Length);
-			MakeSushi(s, 2);
+			World.MakeSushi(s, 2);
 			Slap(s, 8);
 			Assert.Equal((Stage.Slap, 4), (tutorial.stage, sushi.sushi));
 			Slap(s, 1);
@@ -73,7 +64,7 @@ namespace Game.Tests
 			Assert.Equal(Manager.Stages.Sushi, manager.stage);
 			GamePersistenceUtil.LoadGame();
 			Assert.True(GameData.current.isBattleTutorialCompleted);
-			MakeSushi(s, 1);
+			World.MakeSushi(s, 1);
 			Assert.Equal(Manager.Stages.Enemies, manager.stage);
 			s.Wait(3f);
 			Assert.Contains(Object.FindObjectsOfType<Enemy>(), e => e.enemyType == EnemyType.Normal);
@@ -96,7 +87,7 @@ namespace Game.Tests
 			var s = Tutorial();
 			TutorialManager tutorial = TutorialManager.instance;
 			Animator animation = GameObject.Find("Tutorial Animation").GetComponent<Animator>();
-			MakeSushi(s, 2);
+			World.MakeSushi(s, 2);
 			s.Wait(3f);
 			Slap(s, 5);
 			s.Tap("Tutorial Enemy 1");
@@ -104,7 +95,7 @@ namespace Game.Tests
 			for (int i = 0; i < 30; i++) { s.Step(); reminded |= animation.GetBool("Remind"); }
 			Assert.Equal((true, Stage.Slap, 0), (reminded, tutorial.stage, SushiManager.instance.sushi));
 			s.Wait(2f);
-			MakeSushi(s, 1);
+			World.MakeSushi(s, 1);
 			Slap(s, 3);
 			Assert.Equal(Stage.Hook, tutorial.stage);
 		}

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using MITETOR.Unity.SushiSlap.GameManagement;
+using MITETOR.Unity.SushiSlap.SceneTransition;
 using UnityEngine;
 
 namespace Game.Tests
@@ -55,6 +56,31 @@ namespace Game.Tests
 			if (save != null) Save(dir, save);
 			ResetGameStatics();
 			return new Player.Session(dir, scene, seed, width, height);
+		}
+
+		/// <summary>The transition manager opens a scene (its redirects apply), as the game's buttons have it do.</summary>
+		public static void GoTo(Player.Session s, string scene, float wait = 1f)
+		{
+			SceneTransitionManager.instance.StartCoroutine(SceneTransitionManager.instance.GoToScene(scene, false));
+			s.Wait(wait);
+			Xunit.Assert.Equal(scene, Scene);
+		}
+
+		/// <summary>Boots through Loading (the persistent managers live there) and opens a scene.</summary>
+		public static Player.Session Open(string scene, GameData save, Action before = null, float wait = 1f)
+		{
+			var s = Start("Loading", save);
+			s.Step();
+			before?.Invoke();
+			GoTo(s, scene, wait);
+			return s;
+		}
+
+		/// <summary>Taps Nori, Rice and Protein in turn: one sushi combo each time.</summary>
+		public static void MakeSushi(Player.Session s, int combos = 1)
+		{
+			for (int i = 0; i < combos; i++)
+				foreach (string ingredient in new[] { "Nori", "Rice", "Protein" }) { s.Tap(ingredient); s.Wait(0.1f); }
 		}
 
 		public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
