@@ -4,10 +4,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups;
 using MITETOR.Unity.SushiSlap.Battle.Enemies;
 using MITETOR.Unity.SushiSlap.Battle.Spawning;
 using Spine.Unity;
+using BreakdownData = MITETOR.Unity.SushiSlap.Breakdown.BreakdownData;
+using CampaignWaveController = MITETOR.Unity.SushiSlap.Battle.Modes.Campaign.WaveController;
 using UnityEngine;
 
 namespace Player
@@ -31,34 +34,21 @@ namespace Player
 			EnemyPrefab<Shifter>("Enemy Shifter", EnemyType.Shifter, health: 2, speed: 1.5f, steal: 1, attack: 1);
 			EnemyPrefab<GeistClone>(Geist.ClonePrefabName, EnemyType.GeistClone, health: 1, speed: 1, steal: 0, attack: 1);
 
-			// Counts per seed: Normal 1, Normal 2, then the others by type (the table's "Enemy Fast 2" is
-			// the Eel, "Enemy Big 1" the Shark). Seeds 2, 4, 8 and 12 are the table's faster waves.
-			var E = EnemyType.Eel; var T = EnemyType.Turtle; var C = EnemyType.Crocodile; var W = EnemyType.Walrus; var S = EnemyType.Shark;
-			var table = new (int, int, (EnemyType, int)[])[]
-			{
-				(4, 4, new (EnemyType, int)[0]),                       // seed 1
-				(4, 4, new (EnemyType, int)[0]),                       // seed 2
-				(5, 5, new[] { (E, 5) }),
-				(3, 3, new[] { (E, 9) }),
-				(5, 5, new[] { (E, 5), (T, 5) }),                      // seed 5
-				(4, 4, new[] { (E, 3), (T, 9) }),
-				(5, 5, new[] { (E, 5), (T, 5) }),
-				(3, 3, new[] { (E, 5), (T, 5), (C, 9) }),
-				(6, 6, new[] { (E, 5), (T, 5), (C, 3) }),
-				(3, 3, new[] { (E, 3), (T, 3), (C, 6) }),              // seed 10
-				(6, 6, new[] { (E, 7), (T, 7), (C, 6) }),
-				(4, 4, new[] { (E, 5), (T, 5), (C, 7) }),
-				(6, 6, new[] { (E, 7), (T, 4), (C, 8), (W, 6) }),
-				(4, 4, new[] { (E, 8), (T, 2), (C, 8), (S, 6), (W, 12) }),
-				(6, 6, new[] { (E, 7), (T, 3), (C, 12), (S, 8), (W, 8) }), // seed 15
-			};
-			for (int wave = 0; wave <= Spawner.MaxWaveIndex; wave++)
-			{
-				int seed = Math.Max(wave, 1);
-				bool faster = seed == 2 || seed == 4 || seed == 8 || seed == 12;
-				const float baseSpawnRate = 1f;
-				WavePrefab(wave, baseSpawnRate * (faster ? 0.8f : 1f), table[seed - 1]);
-			}
+			for (int wave = 0; wave <= Spawner.MaxWaveIndex; wave++) WavePrefab(wave, Math.Max(wave, 1));
+		}
+
+		/// <summary>The campaign controller's own table for a seed: its beat (base 1 s) and the counts it puts in its rig.</summary>
+		static (float beat, Dictionary<string, int> counts) CampaignWave(int seed)
+		{
+			var controller = new CampaignWaveController();
+			Set(controller, "baseSpawnRate", 1f);
+			Set(controller, "breakdown", new BreakdownData());
+			controller.Initialize(seed);
+			var rig = (Rig<string>)typeof(WaveController).GetField("enemies", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
+			int[] sizes = rig.GetSizes();
+			var counts = new Dictionary<string, int>();
+			foreach (string name in EnemyNames) if (rig.IndexOf(name) >= 0) counts[name] = sizes[rig.IndexOf(name)];
+			return (controller.beat, counts);
 		}
 
 		static void EnemyPrefab<T>(string name, EnemyType type, float health, float speed, int steal, int attack) where T : Enemy
@@ -84,17 +74,21 @@ namespace Player
 			});
 		}
 
-		/// <summary>A Wave whose WaveInfo (an internal struct of the game) holds the given counts and beat.</summary>
-		static void WavePrefab(int index, float beat, (int normal1, int normal2, (EnemyType type, int count)[] others) counts)
+		/// <summary>A Wave whose WaveInfo (an internal struct of the game) holds the counts and beat of the campaign table's seed.</summary>
+		static void WavePrefab(int index, int seed)
 		{
+			var (beat, counts) = CampaignWave(seed);
 			Engine.RegisterPrefab("Waves/Wave (" + index + ")", () =>
 			{
 				GameObject wave = Obj("Wave (" + index + ")");
 				Type infoType = typeof(Wave).GetNestedType("WaveInfo", System.Reflection.BindingFlags.NonPublic);
 				Type distributionType = typeof(Wave).GetNestedType("EnemyDistributions", System.Reflection.BindingFlags.NonPublic);
 				var others = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(distributionType));
-				foreach (var (type, count) in counts.others)
+				// The Wave's own names of its other enemies, by type.
+				var names = (IDictionary<EnemyType, string>)typeof(Wave).GetProperty("enemyTypes", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+				foreach (var (type, name) in names)
 				{
+					if (!counts.TryGetValue(name, out int count)) continue;
 					object distribution = Activator.CreateInstance(distributionType);
 					Set(distribution, "_enemyType", type);
 					Set(distribution, "_count", count);
@@ -104,8 +98,8 @@ namespace Player
 				Set(info, "_index", index);
 				Set(info, "_name", wave.name);
 				Set(info, "_beat", beat);
-				Set(info, "_normalEnemy1Count", counts.normal1);
-				Set(info, "_normalEnemy2Count", counts.normal2);
+				Set(info, "_normalEnemy1Count", counts.GetValueOrDefault("Enemy Normal 1"));
+				Set(info, "_normalEnemy2Count", counts.GetValueOrDefault("Enemy Normal 2"));
 				Set(info, "_otherEnemyDistributions", others);
 				Add<Wave>(wave, "waveInfo", info);
 				return wave;
