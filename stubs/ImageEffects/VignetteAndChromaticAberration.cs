@@ -5,6 +5,5 @@ namespace UnityStandardAssets.ImageEffects
 	public class VignetteAndChromaticAberration : UnityEngine.Behaviour
 	{
 		public float chromaticAberration;
-		public float intensity;
 	}
 }

@@ -6,6 +6,5 @@ namespace Spine.Unity
 	{
 		public bool loop;
 		public float timeScale = 1f;
-		public string AnimationName;
 	}
 }

@@ -123,7 +123,7 @@ namespace UnityEngine
 				if (!g.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(g)) yield return g;
 				foreach (var c in g.components)
-					if (!c.destroyed && type.IsInstanceOfType(c) && (!(c is Behaviour b) || true)) yield return c;
+					if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
 			}
 		}
 
@@ -297,14 +297,6 @@ namespace UnityEngine
 				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 					.Where(x => x.Name == name && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
 			return methodCache[(type, name)] = m;
-		}
-
-		internal static object Invoke(Component target, string method, object arg)
-		{
-			MethodInfo m = FindMethod(target.GetType(), method);
-			if (m == null) return null;
-			var ps = m.GetParameters();
-			return m.Invoke(target, ps.Length == 0 ? null : new[] { arg });
 		}
 
 		/// <summary>Calls a message; an exception is logged and the frame goes on. Returns whether a method was found.</summary>

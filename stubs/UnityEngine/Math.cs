@@ -90,14 +90,6 @@ namespace UnityEngine
 		public float x, y, z, w;
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 		public static Quaternion identity => new Quaternion(0, 0, 0, 1);
-		public static Quaternion Euler(float x, float y, float z)
-		{
-			double cx = System.Math.Cos(x * Mathf.Deg2Rad / 2), sx = System.Math.Sin(x * Mathf.Deg2Rad / 2);
-			double cy = System.Math.Cos(y * Mathf.Deg2Rad / 2), sy = System.Math.Sin(y * Mathf.Deg2Rad / 2);
-			double cz = System.Math.Cos(z * Mathf.Deg2Rad / 2), sz = System.Math.Sin(z * Mathf.Deg2Rad / 2);
-			return new Quaternion((float)(sx * cy * cz + cx * sy * sz), (float)(cx * sy * cz - sx * cy * sz),
-				(float)(cx * cy * sz - sx * sy * cz), (float)(cx * cy * cz + sx * sy * sz));
-		}
 		internal Quaternion Normalised()
 		{
 			float m = (float)System.Math.Sqrt(x * x + y * y + z * z + w * w);
@@ -144,9 +136,6 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static int RoundToInt(float f) => (int)System.Math.Round(f, MidpointRounding.ToEven);
-		public static int FloorToInt(float f) => (int)System.Math.Floor(f);
-		public static int CeilToInt(float f) => (int)System.Math.Ceiling(f);
 
 		/// <summary>Gradient noise in 0..1, smooth in x and y.</summary>
 		public static float PerlinNoise(float x, float y)
@@ -216,7 +205,5 @@ namespace UnityEngine
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color black => new Color(0, 0, 0, 1);
-		public static Color white => new Color(1, 1, 1, 1);
-		public static Color clear => new Color(0, 0, 0, 0);
 	}
 }

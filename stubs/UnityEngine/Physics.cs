@@ -45,8 +45,6 @@ namespace UnityEngine
 	public class Rigidbody2D : Component
 	{
 		public bool isKinematic;
-		public float gravityScale = 1f;
-		public Vector2 velocity;
 	}
 
 	public struct RaycastHit2D
@@ -66,7 +64,6 @@ namespace UnityEngine
 		/// <summary>Names a layer, as the project's settings do.</summary>
 		public static void SetLayerName(int layer, string name) => names[layer] = name;
 		public static int NameToLayer(string layerName) => System.Array.IndexOf(names, layerName);
-		public static string LayerToName(int layer) => names[layer] ?? "";
 		public static int GetMask(params string[] layerNames)
 		{
 			int mask = 0;
@@ -157,9 +154,7 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public Color backgroundColor;
 
 		public static Camera main => Engine.LiveObjects().Where(g => g.activeInHierarchy && g.CompareTag("MainCamera"))
 			.Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);

@@ -12,15 +12,11 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material material;
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public int sortingOrder;
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
-		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
 
 	public class Texture : Object
@@ -51,12 +47,8 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Texture mainTexture;
-		public Color color = Color.white;
-		public Material() { }
-		public Material(Material source) { if (source != null) { mainTexture = source.mainTexture; foreach (var p in source.floats) floats[p.Key] = p.Value; } }
 		public void SetFloat(string name, float value) => floats[name] = value;
 		public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
-		public bool HasProperty(string name) => floats.ContainsKey(name);
 	}
 
 	public static class Graphics
@@ -79,10 +71,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
-		public bool loop;
-		public bool playOnAwake = true;
-		public bool mute;
 		[System.NonSerialized] public int playCount;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; playCount++; }
@@ -118,8 +106,6 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) => parameters[name] = value;
 		public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
 		public void SetTrigger(string name) => parameters[name] = true;
-		public void ResetTrigger(string name) => parameters[name] = false;
-		public bool GetTrigger(string name) => GetBool(name);
 		public void Play(string stateName) => played.Add(stateName);
 		public void Play(string stateName, int layer) => played.Add(stateName);
 		public void Play(string stateName, int layer, float normalizedTime) => played.Add(stateName);
@@ -140,17 +126,14 @@ namespace UnityEngine
 		{
 			internal ParticleSystem owner;
 			public int maxParticles { get { return owner.maxParticles; } set { owner.maxParticles = value; } }
-			public bool loop { get { return owner.loop; } set { owner.loop = value; } }
 		}
 
 		public int maxParticles = 10;
-		public bool loop;
 		public float lifetime = 5f;
 		readonly List<Particle> particles = new List<Particle>();
 
 		public MainModule main => new MainModule { owner = this };
 		public bool isPlaying { get; private set; }
-		public int particleCount => particles.Count;
 
 		public void Play()
 		{

@@ -10,20 +10,16 @@ namespace UnityEngine
 	{
 		static float unscaledStep;
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float deltaTime => inFixed ? fixedDeltaTime : unscaledStep * timeScale;
-		public static float unscaledDeltaTime => unscaledStep;
-		public static int frameCount => Engine.FrameCount;
 		internal static float fixedAccumulator;
 		internal static bool inFixed;
-		internal static void Reset() { time = 0; unscaledTime = 0; timeScale = 1f; fixedDeltaTime = 0.02f; unscaledStep = 0; fixedAccumulator = 0; inFixed = false; }
+		internal static void Reset() { time = 0; timeScale = 1f; fixedDeltaTime = 0.02f; unscaledStep = 0; fixedAccumulator = 0; inFixed = false; }
 		internal static void BeginFrame(float step)
 		{
 			unscaledStep = step;
 			time += step * timeScale;
-			unscaledTime += step;
 		}
 	}
 
@@ -62,7 +58,6 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) => current[index];
 		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !previous.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => !held.Contains(key) && previous.Contains(key);
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -76,11 +71,8 @@ namespace UnityEngine
 			if (Engine.LogSink != null) Engine.LogSink(line);
 		}
 		public static void Log(object message) => Write("", message);
-		public static void Log(object message, Object context) => Write("", message);
-		public static void LogWarning(object message) => Write("Warning: ", message);
 		public static void LogError(object message) => Write("Error: ", message);
 		public static void LogException(Exception exception) => Write("Exception: ", exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace);
-		public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
 	}
 
 	public static class Resources

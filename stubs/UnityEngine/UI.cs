@@ -2,10 +2,7 @@
 // values the scripts set; nothing is drawn.
 namespace UnityEngine.UI
 {
-	public class Graphic : Behaviour
-	{
-		public Color color = Color.white;
-	}
+	public class Graphic : Behaviour { }
 
 	public class Text : Graphic
 	{
@@ -20,7 +17,6 @@ namespace UnityEngine.UI
 
 	public class Slider : Behaviour
 	{
-		public float minValue, maxValue = 1f;
 		public float value;
 	}
 }

@@ -63,7 +63,7 @@ namespace Game.Tests
             Assert.Same(Player.Scenes.SkinTextures[(int)SkinType.Scorpipan], Player.Scenes.ShopTentacleMaterial.mainTexture);
             ToBattle(s);
             Animator panpan = World.Find<Panpan>().imageAnimator;
-            Assert.Equal((5, true), (panpan.GetInteger("Skin Index"), panpan.GetTrigger("Decide")));
+            Assert.Equal((5, true), (panpan.GetInteger("Skin Index"), panpan.GetBool("Decide")));
         }
 
         // Drags the hook onto the nearest hookable enemy on screen, following it.
