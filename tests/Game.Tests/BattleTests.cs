@@ -34,21 +34,12 @@ namespace Game.Tests
 			return s;
 		}
 
-		static List<Enemy> Enemies() => Object.FindObjectsOfType<Enemy>().Where(e => !(e is TutorialEnemy)).ToList();
-
 		static void Until(Player.Session s, Func<bool> done, float seconds = 15f)
 		{
 			for (float end = Time.time + seconds; !done(); s.Step())
 				if (Time.time > end) throw new TimeoutException();
 		}
 
-		/// <summary>Waits for an enemy on screen that can be slapped.</summary>
-		static Enemy WaitForEnemy(Player.Session s, Func<Enemy, bool> which)
-		{
-			Enemy found = null;
-			Until(s, () => (found = Enemies().FirstOrDefault(e => e.collider.enabled && Mathf.Abs(e.transform.position.x) < 8.5f && which(e))) != null);
-			return found;
-		}
 
 		static void Slap(Player.Session s, Enemy e) => s.Tap(Camera.main.WorldToScreenPoint(e.transform.position));
 
@@ -74,13 +65,7 @@ namespace Game.Tests
 			World.MakeSushi(s, 5);
 			Assert.Equal(Manager.Stages.Enemies, manager.stage);
 			BreakdownData data = BreakdownData.instance;
-			for (int i = 0; i < 300 && manager.stage != Manager.Stages.End; i++)
-			{
-				if (SushiManager.instance.sushi < 2) World.MakeSushi(s);
-				Enemy target = Enemies().Where(e => e.collider.enabled && Mathf.Abs(e.transform.position.x) < 8.5f).OrderBy(e => e.transform.position.magnitude).FirstOrDefault();
-				if (target != null) Slap(s, target);
-				s.Wait(0.2f);
-			}
+			World.SlapUntilTheWaveEnds(s);
 			Assert.Equal(Manager.Stages.End, manager.stage);
 			Assert.True(Deck().isEmpty);
 			Assert.Equal(1, ChallengeTracker.instance.ninja.count);
@@ -120,7 +105,7 @@ namespace Game.Tests
 			SushiManager sushi = SushiManager.instance;
 			BreakdownData data = BreakdownData.instance;
 			var tentacle = World.Find<Tentacle>();
-			Enemy first = WaitForEnemy(s, e => true);
+			Enemy first = World.OnScreenEnemy(s, e => true);
 			Assert.Equal(1f, first.health);
 			Slap(s, first);
 			Assert.True(tentacle.target == first || tentacle.targets.Contains(first));
@@ -129,7 +114,7 @@ namespace Game.Tests
 			s.Wait(0.6f);
 			Assert.False(first.gameObject.activeSelf);
 
-			Enemy strong = WaitForEnemy(s, e => e.health > 1);
+			Enemy strong = World.OnScreenEnemy(s, e => e.health > 1);
 			Slap(s, strong);
 			float distance = strong.transform.position.magnitude;
 			while (strong.health > 1) { distance = strong.transform.position.magnitude; s.Step(); }
@@ -141,7 +126,7 @@ namespace Game.Tests
 			Slap(s, strong);
 			s.Wait(0.5f);
 			Assert.Equal((true, 0), (strong.dead, sushi.sushi));
-			Enemy next = WaitForEnemy(s, e => !e.dead);
+			Enemy next = World.OnScreenEnemy(s, e => !e.dead);
 			float health = next.health;
 			Slap(s, next);
 			Assert.Equal((null, 0), (tentacle.target, tentacle.targets.Count));
@@ -157,8 +142,8 @@ namespace Game.Tests
 			spawner.firstEnemy = Resources.Load<GameObject>("Enemies/Enemy Geist");
 			World.MakeSushi(s);
 			spawner.firstEnemy = Resources.Load<GameObject>("Enemies/Enemy Shifter");
-			var geist = Enemies().OfType<Geist>().Single();
-			List<GeistClone> clones = Enemies().OfType<GeistClone>().ToList();
+			var geist = World.Enemies().OfType<Geist>().Single();
+			List<GeistClone> clones = World.Enemies().OfType<GeistClone>().ToList();
 			Vector3[] points = Enumerable.Range(0, 4).Select(i => spawner.spawnerPositions.GetChild(i).position).ToArray();
 			Vector3[] ghosts = clones.Select(c => c.transform.position).Append(geist.transform.position).ToArray();
 			Assert.Equal(4, points.Count(p => ghosts.Any(g => (g - p).magnitude < 0.3f)));
@@ -167,7 +152,7 @@ namespace Game.Tests
 			{
 				if (geist.health > 0 && Mathf.Abs(geist.transform.position.x) < 8.4f) Slap(s, geist);
 				else s.Step();
-				foreach (Enemy e in Enemies().Where(e => e.lane < Lanes.Max && !spawned.Any(x => x.enemy == e)))
+				foreach (Enemy e in World.Enemies().Where(e => e.lane < Lanes.Max && !spawned.Any(x => x.enemy == e)))
 					spawned.Add((Time.time, e, (e.transform.position - points[(int)e.lane]).magnitude));
 			}
 			Assert.True(!geist.gameObject.activeSelf && clones.All(c => !c.gameObject.activeSelf));
@@ -181,7 +166,7 @@ namespace Game.Tests
 			Assert.True(Enemy.ShifterSpeedPercentage > 1f);
 
 			Enemy thief = null;
-			Until(s, () => (thief = Enemies().FirstOrDefault(e => e.leaving)) != null);
+			Until(s, () => (thief = World.Enemies().FirstOrDefault(e => e.leaving)) != null);
 			Assert.Equal((3, 1, true, false), (Panpan.instance.health, SushiManager.instance.sushi, thief.carriedTentacle.activeSelf, thief.collider.enabled));
 			int added = 0;
 			while (thief.gameObject.activeSelf) { int deck = Deck().shallowCount; s.Step(); added = Deck().shallowCount - deck; }
@@ -202,9 +187,9 @@ namespace Game.Tests
 			Assert.Equal(1, ChallengeTracker.instance.pancallo.count);
 			Until(s, () => panpan.health == 1);
 			Assert.Equal((1, true), (tentacles(), panpan.hurtAnimator.gameObject.activeSelf));
-			Assert.All(Enemies().Where(e => !e.leaving), e => Assert.True(e.paused));
+			Assert.All(World.Enemies().Where(e => !e.leaving), e => Assert.True(e.paused));
 			Until(s, () => panpan.dead);
-			Assert.All(Enemies().Where(e => !e.leaving), e => Assert.True(e.paused));
+			Assert.All(World.Enemies().Where(e => !e.leaving), e => Assert.True(e.paused));
 			s.Wait(1.1f);
 			Assert.NotNull(Engine.FindGameObject("Main Menu Button"));
 			s.Tap("Game Over Button");
@@ -267,7 +252,7 @@ namespace Game.Tests
 		{
 			var s = SushiStage(World.Veteran());
 			World.MakeSushi(s);
-			Enemy enemy = WaitForEnemy(s, e => true);
+			Enemy enemy = World.OnScreenEnemy(s, e => true);
 			enemy.powerupInteraction.Freeze();
 			enemy.TakeDamage(Tentacle.DAMAGE, World.Find<Tentacle>().tip.gameObject);
 			BreakdownData data = BreakdownData.instance;

@@ -32,18 +32,10 @@ namespace Game.Tests
 		/// <summary>Confirms no powerups and slaps the nearest enemy until the wave is won; returns the wave's score.</summary>
 		static int Win(Player.Session s)
 		{
-			var manager = World.Find<Manager>();
 			s.Tap("Confirm Button");
 			s.Wait(1);
-			for (int i = 0; i < 400 && manager.stage != Manager.Stages.End; i++)
-			{
-				if (SushiManager.instance.sushi < 2) World.MakeSushi(s);
-				Enemy target = Object.FindObjectsOfType<Enemy>().Where(e => !(e is TutorialEnemy) && e.collider.enabled && Mathf.Abs(e.transform.position.x) < 8.5f)
-					.OrderBy(e => e.transform.position.magnitude).FirstOrDefault();
-				if (target != null) s.Tap(Camera.main.WorldToScreenPoint(target.transform.position));
-				s.Wait(0.2f);
-			}
-			Assert.Equal(Manager.Stages.End, manager.stage);
+			World.SlapUntilTheWaveEnds(s);
+			Assert.Equal(Manager.Stages.End, World.Find<Manager>().stage);
 			return BreakdownData.instance.score;
 		}
 

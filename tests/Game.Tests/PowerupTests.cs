@@ -31,17 +31,6 @@ namespace Game.Tests
 
 		static AbilityType Shown(string side) => (AbilityType)Engine.FindGameObject(side + " Powerup Selection").GetComponent<PowerupSelection>().powerupType;
 
-		static Enemy OnScreenEnemy(Player.Session s, System.Func<Enemy, bool> which = null)
-		{
-			for (int i = 0; i < 600; i++, s.Step())
-			{
-				Enemy e = Object.FindObjectsOfType<Enemy>().FirstOrDefault(x => !(x is TutorialEnemy) && x.collider.enabled
-					&& Mathf.Abs(x.transform.position.x) < 8f && (which == null || which(x)));
-				if (e != null) return e;
-			}
-			throw new System.TimeoutException("no enemy came");
-		}
-
 		/// <summary>The battle's sushi stage with the powerup at that rank chosen on the left, and the placed powerup.</summary>
 		static (Player.Session, T) Armed<T>(AbilityType type, int rank) where T : Powerup
 		{
@@ -91,7 +80,7 @@ namespace Game.Tests
 		{
 			var (s, blowfish) = Armed<Blowfish>(AbilityType.Blowfish, 1);
 			World.MakeSushi(s);
-			Enemy enemy = OnScreenEnemy(s, e => FromPanpan(e) < Blowfish.Radius - 0.5f);
+			Enemy enemy = World.OnScreenEnemy(s, e => FromPanpan(e) < Blowfish.Radius - 0.5f);
 			s.Tap(blowfish.name);
 			Assert.True(Blowfish.Activated && Engine.FindGameObject("Blowfish Effect") != null);
 			s.Wait(0.3f);
@@ -106,7 +95,7 @@ namespace Game.Tests
 			var (s, krunchy) = Armed<Krunchy>(AbilityType.Krunchy, 4);
 			var fill = krunchy.image.GetComponent<Image>();
 			World.MakeSushi(s);
-			OnScreenEnemy(s);
+			World.OnScreenEnemy(s);
 			s.Wait(1.5f);
 			var enemies = Object.FindObjectsOfType<Enemy>().Where(e => !(e is TutorialEnemy) && e.collider.enabled).ToList();
 			var healths = enemies.Select(e => e.health).ToList();
@@ -131,7 +120,7 @@ namespace Game.Tests
 		{
 			var (s, mochi) = Armed<Mochi>(AbilityType.Mochi, 1);
 			World.MakeSushi(s);
-			Enemy enemy = OnScreenEnemy(s);
+			Enemy enemy = World.OnScreenEnemy(s);
 			float stride = Stride(s, enemy);
 			s.Tap(mochi.name);
 			Assert.Equal(Mochi.SpeedPercentage * stride, Stride(s, enemy), 3);
@@ -152,7 +141,7 @@ namespace Game.Tests
 		{
 			var (s, volcano) = Armed<Volcano>(AbilityType.Volcano, 1);
 			World.MakeSushi(s);
-			Enemy enemy = OnScreenEnemy(s, e => FromPanpan(e) < Volcano.Radius - 0.5f);
+			Enemy enemy = World.OnScreenEnemy(s, e => FromPanpan(e) < Volcano.Radius - 0.5f);
 			float health = enemy.health;
 			s.Tap(volcano.name);
 			var shake = Camera.main.GetComponent<CameraShake>();
@@ -180,7 +169,7 @@ namespace Game.Tests
 			World.MakeSushi(s);
 			for (int slaps = 0; slaps < 3; slaps++)
 			{
-				Enemy enemy = OnScreenEnemy(s, e => !e.dead);
+				Enemy enemy = World.OnScreenEnemy(s, e => !e.dead);
 				s.Tap(Camera.main.WorldToScreenPoint(enemy.transform.position));
 				s.Wait(0.5f);
 			}
@@ -196,7 +185,7 @@ namespace Game.Tests
 			Assert.True(Object.FindObjectsOfType<Hook>().All(h => h.entered && Mathf.Abs(h.transform.position.x) == 7.5f));
 			Spawner.instance.firstEnemy = Resources.Load<GameObject>("Enemies/Enemy Walrus");
 			World.MakeSushi(s);
-			Enemy walrus = OnScreenEnemy(s);
+			Enemy walrus = World.OnScreenEnemy(s);
 			string side = walrus.transform.position.x < 0 ? "Left" : "Right";
 			Hook hook = Engine.FindGameObject(side + " Hook").GetComponent<Hook>();
 			Vector3 rest = hook.transform.position;
@@ -205,7 +194,7 @@ namespace Game.Tests
 			Assert.Equal((EnemyType.Walrus, true, false, true), (walrus.enemyType, walrus.collider.enabled, walrus.paused, hook.armed));
 			s.Drag(side + " Hook", side + " Plate"); // the armed hook stays with its finger: park it off the lanes
 
-			Enemy enemy = OnScreenEnemy(s, e => e != walrus);
+			Enemy enemy = World.OnScreenEnemy(s, e => e != walrus);
 			int score = BreakdownData.instance.score, scorpion = ChallengeTracker.instance.scorpion.count;
 			s.Drag(side + " Hook", enemy.name);
 			Enemy caught = Object.FindObjectsOfType<Enemy>().Single(e => e.paused && !e.collider.enabled && !e.leaving);

@@ -5,6 +5,10 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Collections.Generic;
+using MITETOR.Unity.SushiSlap.Battle;
+using MITETOR.Unity.SushiSlap.Battle.Enemies;
+using MITETOR.Unity.SushiSlap.Battle.Sushi;
 using MITETOR.Unity.SushiSlap.GameManagement;
 using MITETOR.Unity.SushiSlap.SceneTransition;
 using UnityEngine;
@@ -81,6 +85,35 @@ namespace Game.Tests
 		{
 			for (int i = 0; i < combos; i++)
 				foreach (string ingredient in new[] { "Nori", "Rice", "Protein" }) { s.Tap(ingredient); s.Wait(0.1f); }
+		}
+
+		/// <summary>The battle's enemies (the tutorial's aside).</summary>
+		public static List<Enemy> Enemies() => UnityEngine.Object.FindObjectsOfType<Enemy>().Where(e => !(e is TutorialEnemy)).ToList();
+
+		static bool OnScreen(Enemy e) => e.collider.enabled && Mathf.Abs(e.transform.position.x) < 8f;
+
+		/// <summary>Steps frames until an enemy that can be slapped is on screen (and is the one asked for).</summary>
+		public static Enemy OnScreenEnemy(Player.Session s, Func<Enemy, bool> which = null)
+		{
+			for (float end = Time.time + 15f; Time.time < end; s.Step())
+			{
+				Enemy e = Enemies().FirstOrDefault(x => OnScreen(x) && (which == null || which(x)));
+				if (e != null) return e;
+			}
+			throw new TimeoutException("no enemy came");
+		}
+
+		/// <summary>Makes sushi when it runs low and slaps the nearest enemy, until the wave ends (or 400 tries).</summary>
+		public static void SlapUntilTheWaveEnds(Player.Session s)
+		{
+			var manager = Find<Manager>();
+			for (int i = 0; i < 400 && manager.stage != Manager.Stages.End; i++)
+			{
+				if (SushiManager.instance.sushi < 2) MakeSushi(s);
+				Enemy target = Enemies().Where(OnScreen).OrderBy(e => e.transform.position.magnitude).FirstOrDefault();
+				if (target != null) s.Tap(Camera.main.WorldToScreenPoint(target.transform.position));
+				s.Wait(0.2f);
+			}
 		}
 
 		public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
