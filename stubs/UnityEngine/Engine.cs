@@ -39,7 +39,6 @@ namespace UnityEngine
 		public static Action<string> LogSink;
 		/// <summary>Called after each scene load with the scene's name.</summary>
 		public static Action<string> SceneLoaded;
-		public static int FrameCount { get; private set; }
 
 		/// <summary>Forgets every object, scene, asset and input: a fresh engine.</summary>
 		public static void Reset()
@@ -49,13 +48,12 @@ namespace UnityEngine
 			objects.Clear(); sceneBuilders.Clear(); resources.Clear(); destroyQueue.Clear(); endOfFrame.Clear();
 			Physics2D.Reset(); LayerMask.Reset(); Input.Reset();
 			pendingScene = null; activeScene = new Scene(""); buildDepth = 0; BuildingAsset = false;
-			Log.Clear(); LogSink = null; SceneLoaded = null; FrameCount = 0;
+			Log.Clear(); LogSink = null; SceneLoaded = null;
 			Time.Reset(); Screen.width = 1920; Screen.height = 1080;
 			Application.quitting = false;
 		}
 
 		public static void RegisterScene(string name, Action build) => sceneBuilders[name] = build;
-		public static bool HasScene(string name) => sceneBuilders.ContainsKey(name);
 
 		/// <summary>Builds a prefab (an asset: no messages, never found) and puts it at a Resources path.</summary>
 		public static GameObject RegisterPrefab(string path, Func<GameObject> build)
@@ -77,7 +75,6 @@ namespace UnityEngine
 		/// <summary>Runs one frame of deltaTime seconds (before time scale) with the given input.</summary>
 		public static void Step(float deltaTime, IList<Touch> touches = null, ICollection<KeyCode> keys = null)
 		{
-			FrameCount++;
 			Time.BeginFrame(deltaTime);
 			Input.BeginFrame(touches, keys);
 			RunStarts();

@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal Vector2 Center => transform.TransformPoint(offset);
 		internal virtual Rect WorldBounds => new Rect(Center.x, Center.y, 0, 0);
 		internal virtual bool Contains(Vector2 p) => false;
-		public bool OverlapPoint(Vector2 p) => Contains(p);
 		internal bool Live => enabled && !destroyed && gameObject.Live && gameObject.activeInHierarchy;
 	}
 
@@ -90,8 +89,6 @@ namespace UnityEngine
 				.OrderBy(c => c.transform.position.z).FirstOrDefault();
 			return new RaycastHit2D { collider = hit, point = origin };
 		}
-
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) => Raycast(point, Vector2.zero, 0, layerMask).collider;
 
 		static bool Overlap(Collider2D a, Collider2D b)
 		{
