@@ -76,14 +76,8 @@ namespace Player
 		public void Send(string objectName, string method, string arg = null)
 		{
 			GameObject go = Engine.FindGameObject(objectName) ?? throw new ArgumentException("No active object named " + objectName);
-			var receivers = go.GetComponents<Component>().Where(c => !(c is Transform) && FindMethod(c.GetType(), method) != null).ToList();
-			Component target = receivers.FirstOrDefault(c => c is MonoBehaviour) ?? receivers.FirstOrDefault();
-			MethodInfo found = target != null ? FindMethod(target.GetType(), method) : null;
-			object value = arg != null ? Convert(arg, found?.GetParameters().FirstOrDefault()?.ParameterType) : null;
-			if (target == null || target is MonoBehaviour) { go.SendMessage(method, value); return; }
-			// A plain component (an animation event's receiver) is called directly; an exception is logged.
-			try { found.Invoke(target, found.GetParameters().Length == 0 ? null : new[] { value }); }
-			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+			MethodInfo found = go.GetComponents<MonoBehaviour>().Select(c => FindMethod(c.GetType(), method)).FirstOrDefault(m => m != null);
+			go.SendMessage(method, arg != null ? Convert(arg, found?.GetParameters().FirstOrDefault()?.ParameterType) : null);
 		}
 
 		static MethodInfo FindMethod(Type t, string name)
@@ -179,7 +173,7 @@ namespace Player
 			while ((line = script.ReadLine()) != null)
 			{
 				try { if (!Execute(line)) break; }
-				catch (ArgumentException e) { output?.WriteLine("! " + e.Message); }
+				catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException) { output?.WriteLine("! " + line.Trim() + ": " + e.Message); }
 			}
 			Quit();
 		}

@@ -147,12 +147,20 @@ namespace Game.Tests
 			Vector3[] points = Enumerable.Range(0, 4).Select(i => spawner.spawnerPositions.GetChild(i).position).ToArray();
 			Vector3[] ghosts = clones.Select(c => c.transform.position).Append(geist.transform.position).ToArray();
 			Assert.Equal(4, points.Count(p => ghosts.Any(g => (g - p).magnitude < 0.3f)));
+			// The Geist holds the lane its clones leave free, and the wave can't end while it lives.
+			Assert.Equal(1, Enemy.Count);
+			Assert.True((geist.transform.position - points[(int)geist.lane]).magnitude < 0.3f);
+			string[] rest = Deck().shallowArray;
+			Deck().Clear();
+			spawner.CheckForEndOfWave();
+			Assert.False(spawner.ending);
+			foreach (string card in rest) Deck().ShallowAdd(card, 1, false);
 			var spawned = new List<(float time, Enemy enemy, float fromPoint)>();
 			for (float end = Time.time + 5.5f; Time.time < end;)
 			{
 				if (geist.health > 0 && Mathf.Abs(geist.transform.position.x) < 8.4f) Slap(s, geist);
 				else s.Step();
-				foreach (Enemy e in World.Enemies().Where(e => e.lane < Lanes.Max && !spawned.Any(x => x.enemy == e)))
+				foreach (Enemy e in World.Enemies().Where(e => e != geist && e.lane < Lanes.Max && !spawned.Any(x => x.enemy == e)))
 					spawned.Add((Time.time, e, (e.transform.position - points[(int)e.lane]).magnitude));
 			}
 			Assert.True(!geist.gameObject.activeSelf && clones.All(c => !c.gameObject.activeSelf));
@@ -198,8 +206,20 @@ namespace Game.Tests
 			GamePersistenceUtil.LoadGame();
 			Assert.Equal(1, GameData.current.tentaclesLeft);
 			s.Wait(2f);
-			Assert.Equal("Shop", SceneTransitionManager.instance.DeathScene);
-			Assert.Contains(SceneTransitionManager.instance.state, new[] { SceneTransitionManager.States.LoadingDeath, SceneTransitionManager.States.Death });
+			Assert.Equal("Shop", World.Scene);
+		}
+
+		[Fact]
+		public void TheMainMenuButtonAfterDeathSavesATentacleAndLeadsToTheMainMenu()
+		{
+			var s = Battle(World.Veteran(d => d.tentaclesLeft = 2));
+			s.Wait(1f);
+			Panpan.instance.TakeDamage(EnemyType.Normal, 2);
+			s.Wait(1f);
+			s.Tap("Main Menu Button");
+			s.Wait(2f);
+			GamePersistenceUtil.LoadGame();
+			Assert.Equal(("MainMenu", 1), (World.Scene, GameData.current.tentaclesLeft));
 		}
 
 		[Fact]
@@ -240,10 +260,11 @@ namespace Game.Tests
 			Battle(World.Veteran(d => { for (int i = 0; i < 17; i++) d.campaignWaveScores.Add(new CampaignWaveRecord(i)); }));
 			Spawner spawner = Spawner.instance;
 			Assert.Equal(15, spawner.GetComponentInChildren<Wave>().index);
+			float last = spawner.GetComponentInChildren<Wave>().beat;
 			foreach (var (wave, beat, speed) in new[] { (15, 1f, 1f), (16, 0.95f, 1f), (17, 0.95f, 1.05f), (20, 0.857375f, 1.1f) })
 			{
 				PlayerStats.instance.wave = wave;
-				Assert.Equal((beat, speed), (spawner.beat, spawner.enemySpeedMultiplier), (a, b) => Mathf.Abs(a.Item1 - b.Item1) < 1e-4f && Mathf.Abs(a.Item2 - b.Item2) < 1e-4f);
+				Assert.Equal((beat * last, speed), (spawner.beat, spawner.enemySpeedMultiplier), (a, b) => Mathf.Abs(a.Item1 - b.Item1) < 1e-4f && Mathf.Abs(a.Item2 - b.Item2) < 1e-4f);
 			}
 		}
 

@@ -93,6 +93,12 @@ namespace Game.Tests
 			Assert.True(GameObject.Find("Selection Screen").GetComponent<Animator>().GetBool("Tutorial"));
 			Assert.True(Active("Krunchy Purchased") && !Active("Krunchy Not Purchased"));
 			Assert.True(Active("Blowfish Not Purchased") && !Active("Blowfish Purchased"));
+			// The bought icon's idle animation is switched on, then off, at the idle wait.
+			Animator idle = GameObject.Find("Krunchy Purchased").GetComponent<Animator>();
+			for (float end = Time.time + 10; !idle.GetBool("Active") && Time.time < end; s.Step()) { }
+			Assert.True(idle.GetBool("Active"));
+			s.Wait(0.1f);
+			Assert.False(idle.GetBool("Active"));
 
 			s.Tap("Krunchy Icon");
 			s.Wait(1.2f);

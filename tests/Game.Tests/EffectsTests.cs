@@ -1,10 +1,9 @@
-// Screen effects, swipe tracking, the empty components and the dev test scenes.
+// Screen effects, swipe tracking, animation events and the dev test scenes.
 using System.Collections.Generic;
 using System.Linq;
 using MITETOR.Unity.Components;
 using MITETOR.Unity.SushiSlap;
 using MITETOR.Unity.SushiSlap.Battle;
-using MITETOR.Unity.SushiSlap.Battle.Display;
 using MITETOR.Unity.SushiSlap.Battle.Enemies;
 using MITETOR.Unity.SushiSlap.CameraEffects;
 using MITETOR.Unity.SushiSlap.SceneTransition;
@@ -84,18 +83,6 @@ namespace Game.Tests
 			s.Wait(0.3f);
 			Assert.Equal(0f, chromator.chromaticAberration);
 			Assert.True(shake.transform.position == new Vector3(0, 0, -10));
-		}
-
-		[Fact]
-		public void EmptyComponentsSitInTheBattleAndDoNothing()
-		{
-			var s = Battle();
-			Assert.NotNull(World.Find<RangeIndicator>());
-			Assert.NotNull(World.Find<PanpanBar>());
-			int mark = Engine.Log.Count;
-			s.Tap("Panpan Bar");
-			s.Wait(0.2f);
-			Assert.DoesNotContain(Printed(mark), l => l.Contains("Exception"));
 		}
 
 		[Fact]

@@ -109,7 +109,7 @@ namespace Player
 				GameObject icon = Obj(type + " Icon", selection, -6 + 3 * (int)type, 1);
 				Box(icon, 2, 2);
 				GameObject purchased = Obj(type + " Purchased", icon);
-				Add<Animator>(purchased);
+				Add<Animator>(purchased, "clip", Clip(type + " Idle", 0.5f));
 				purchased.SetActive(false);
 				Add<StorePowerupSelection>(icon, "PowerupType", type, "notPurchased", Obj(type + " Not Purchased", icon), "purchased", purchased,
 					"audio", Sound(icon));

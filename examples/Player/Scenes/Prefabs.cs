@@ -1,6 +1,8 @@
 // The battle's prefabs at the Resources paths the code loads: Enemies/<name> for every enemy the
 // waves use and the Geist's clone; Waves/Wave (0)..Waves/Wave (15), whose enemy counts and beat
-// come from the campaign table in Battle/Modes/Campaign/WaveController.cs (wave 0 as seed 1).
+// come from the campaign table in Battle/Modes/Campaign/WaveController.cs (wave i as seed i + 1),
+// with every enemy that its EnemyIntros introduces at an index <= i added at its count in the first
+// seed that holds it, so no enemy comes before its intro and each comes from its intro on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,7 +36,7 @@ namespace Player
 			EnemyPrefab<Shifter>("Enemy Shifter", EnemyType.Shifter, health: 2, speed: 1.5f, steal: 1, attack: 1);
 			EnemyPrefab<GeistClone>(Geist.ClonePrefabName, EnemyType.GeistClone, health: 1, speed: 1, steal: 0, attack: 1);
 
-			for (int wave = 0; wave <= Spawner.MaxWaveIndex; wave++) WavePrefab(wave, Math.Max(wave, 1));
+			for (int wave = 0; wave <= Spawner.MaxWaveIndex; wave++) WavePrefab(wave, wave + 1);
 		}
 
 		/// <summary>The campaign controller's own table for a seed: its beat (base 1 s) and the counts it puts in its rig.</summary>
@@ -78,14 +80,22 @@ namespace Player
 		static void WavePrefab(int index, int seed)
 		{
 			var (beat, counts) = CampaignWave(seed);
+			// The Wave's own names of its other enemies, by type.
+			var names = (IDictionary<EnemyType, string>)typeof(Wave).GetProperty("enemyTypes", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			for (int intro = 0; intro <= index; intro++)
+			{
+				EnemyType introduced = CampaignWaveController.EnemyIntros[intro];
+				if (introduced == EnemyType.Max || counts.ContainsKey(names[introduced])) continue;
+				int first = seed, count;
+				while (!CampaignWave(++first).counts.TryGetValue(names[introduced], out count)) { }
+				counts[names[introduced]] = count;
+			}
 			Engine.RegisterPrefab("Waves/Wave (" + index + ")", () =>
 			{
 				GameObject wave = Obj("Wave (" + index + ")");
 				Type infoType = typeof(Wave).GetNestedType("WaveInfo", System.Reflection.BindingFlags.NonPublic);
 				Type distributionType = typeof(Wave).GetNestedType("EnemyDistributions", System.Reflection.BindingFlags.NonPublic);
 				var others = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(distributionType));
-				// The Wave's own names of its other enemies, by type.
-				var names = (IDictionary<EnemyType, string>)typeof(Wave).GetProperty("enemyTypes", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 				foreach (var (type, name) in names)
 				{
 					if (!counts.TryGetValue(name, out int count)) continue;

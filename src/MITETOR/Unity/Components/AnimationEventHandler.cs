@@ -12,7 +12,7 @@ namespace MITETOR.Unity.Components
     /// call the methods in this class.  Note that many methods do not take any arguments because this is
     /// a requirement for Unity animation events.
     /// </summary>
-    public class AnimationEventHandler : Component
+    public class AnimationEventHandler : MonoBehaviour
     {
         /// <summary>
         /// Initiates screen shaking for the parent camera.  Uses PositiveInfinity for duration which will last permanently.

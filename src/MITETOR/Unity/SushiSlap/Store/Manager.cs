@@ -141,12 +141,15 @@ namespace MITETOR.Unity.SushiSlap.Store
 						yield return new WaitForSeconds(animations.selectionEntering);
 
 						state = States.Selection;
+						selectionAnimationHandler = HandleSelectionPowerupAnimations();
+						StartCoroutine(selectionAnimationHandler);
 
 					break;
 
 
 					// We're Returning to the upgrade menu. Turn OFF the selector.
 					case States.Upgrade:
+						if(selectionAnimationHandler != null) StopCoroutine(selectionAnimationHandler);
 						selectionAnimators.Clear();
 
 						yield return new WaitForEndOfFrame();

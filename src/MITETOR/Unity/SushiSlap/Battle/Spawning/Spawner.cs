@@ -154,6 +154,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Spawning
 							case EnemyType.Geist:
 								var geist = enemy as Geist;
 								StartCoroutine(geist.MakeClones(lane));
+								enemy.lane = lane;
 								break;
 							default:
 								enemy.lane = lane;
@@ -177,6 +178,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Spawning
 						case EnemyType.Geist:
 							var geist = enemy as Geist;
 							StartCoroutine(geist.MakeClones(lane));
+							enemy.lane = lane;
 							break;
 						default:
 							enemy.lane = lane;
