@@ -75,26 +75,15 @@ namespace Player
 		/// <summary>What a native plug-in or an animation event does: calls a method on the named object.</summary>
 		public void Send(string objectName, string method, string arg = null)
 		{
-			GameObject go = Engine.FindGameObject(objectName) ?? throw new ArgumentException("No active object named " + objectName);
-			MethodInfo found = go.GetComponents<MonoBehaviour>().Select(c => FindMethod(c.GetType(), method)).FirstOrDefault(m => m != null);
+			GameObject go = GameObject.Find(objectName) ?? throw new ArgumentException("No active object named " + objectName);
+			MethodInfo found = go.GetComponents<MonoBehaviour>().Select(c => Engine.FindMethod(c.GetType(), method)).FirstOrDefault(m => m != null);
 			go.SendMessage(method, arg != null ? Convert(arg, found?.GetParameters().FirstOrDefault()?.ParameterType) : null);
-		}
-
-		static MethodInfo FindMethod(Type t, string name)
-		{
-			for (; t != null; t = t.BaseType)
-			{
-				var m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.FirstOrDefault(x => x.Name == name);
-				if (m != null) return m;
-			}
-			return null;
 		}
 
 		static object Convert(string arg, Type type)
 		{
 			if (type == null || type == typeof(string) || type == typeof(object)) return arg;
-			GameObject named = Engine.FindGameObject(arg) ?? Engine.AllGameObjects().FirstOrDefault(g => g.name == arg);
+			GameObject named = GameObject.Find(arg) ?? Engine.AllGameObjects().FirstOrDefault(g => g.name == arg);
 			if (typeof(GameObject).IsAssignableFrom(type)) return named;
 			if (typeof(Component).IsAssignableFrom(type)) return named?.GetComponent(type);
 			if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(arg);
@@ -156,7 +145,7 @@ namespace Player
 				case "send":
 					// The object's name may have spaces: the longest run of words that names an object.
 					if (w.Length < 3) throw new ArgumentException("send OBJECT METHOD [ARG]");
-					int m = Enumerable.Range(2, w.Length - 2).Reverse().FirstOrDefault(i => Engine.FindGameObject(string.Join(" ", w.Skip(1).Take(i - 1))) != null);
+					int m = Enumerable.Range(2, w.Length - 2).Reverse().FirstOrDefault(i => GameObject.Find(string.Join(" ", w.Skip(1).Take(i - 1))) != null);
 					if (m == 0) m = 2;
 					Send(string.Join(" ", w.Skip(1).Take(m - 1)), w[m], w.Length > m + 1 ? string.Join(" ", w.Skip(m + 1)) : null);
 					break;

@@ -103,7 +103,6 @@ namespace UnityEngine
 			foreach (var b in LiveBehaviours().ToList()) Call(b, "OnApplicationQuit", null, false);
 		}
 
-		public static GameObject FindGameObject(string name) => LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		public static IEnumerable<GameObject> AllGameObjects() => LiveObjects();
 
 		// ---- internals ----
@@ -287,7 +286,8 @@ namespace UnityEngine
 		}
 
 		static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
-		static MethodInfo FindMethod(Type type, string name)
+		/// <summary>The method a message of that name calls on the type: the one with the fewest parameters (at most one), whatever its access, base types too.</summary>
+		public static MethodInfo FindMethod(Type type, string name)
 		{
 			if (methodCache.TryGetValue((type, name), out var m)) return m;
 			for (Type t = type; t != null && m == null; t = t.BaseType)

@@ -23,12 +23,10 @@ namespace Game.Tests
 {
 	public class BattleTests
 	{
-		static Player.Session Battle(GameData save) => World.Open("MainStageTest", save);
-
 		/// <summary>The battle after confirming the powerup choice with no powerups: the sushi stage.</summary>
 		static Player.Session SushiStage(GameData save)
 		{
-			var s = Battle(save);
+			var s = World.Battle(save);
 			s.Tap("Confirm Button");
 			s.Wait(1f);
 			return s;
@@ -40,8 +38,6 @@ namespace Game.Tests
 				if (Time.time > end) throw new TimeoutException();
 		}
 
-
-		static void Slap(Player.Session s, Enemy e) => s.Tap(Camera.main.WorldToScreenPoint(e.transform.position));
 
 		static IDeck<string> Deck() => (IDeck<string>)typeof(Wave).GetField("enemies", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 			.GetValue(Spawner.instance.GetComponentInChildren<Wave>());
@@ -56,11 +52,11 @@ namespace Game.Tests
 			s.Wait(1.5f);
 			var manager = World.Find<Manager>();
 			Assert.Equal((false, Manager.Stages.Powerup), (World.Find<TutorialManager>() != null, manager.stage));
-			Assert.NotNull(Engine.FindGameObject("Confirm Button"));
+			Assert.NotNull(GameObject.Find("Confirm Button"));
 			s.Tap("Confirm Button");
 			s.Wait(1f);
 			Assert.Equal(Manager.Stages.Sushi, manager.stage);
-			Assert.Equal((true, false), (Engine.FindGameObject("Nori") != null, Engine.FindGameObject("Rice") != null));
+			Assert.Equal((true, false), (GameObject.Find("Nori") != null, GameObject.Find("Rice") != null));
 			Assert.All(Object.FindObjectsOfType<Hook>(), h => Assert.True(h.entered));
 			World.MakeSushi(s, 5);
 			Assert.Equal(Manager.Stages.Enemies, manager.stage);
@@ -94,7 +90,7 @@ namespace Game.Tests
 			Assert.Equal(Ingredient.Types.Rice, sushi.current);
 			s.Tap("Protein");
 			s.Step();
-			Assert.Equal((Ingredient.Types.Nori, true), (sushi.current, Engine.FindGameObject("Protein Wrong") != null));
+			Assert.Equal((Ingredient.Types.Nori, true), (sushi.current, GameObject.Find("Protein Wrong") != null));
 		}
 
 		[Fact]
@@ -107,7 +103,7 @@ namespace Game.Tests
 			var tentacle = World.Find<Tentacle>();
 			Enemy first = World.OnScreenEnemy(s, e => true);
 			Assert.Equal(1f, first.health);
-			Slap(s, first);
+			World.Slap(s, first);
 			Assert.True(tentacle.target == first || tentacle.targets.Contains(first));
 			s.Wait(0.4f);
 			Assert.Equal((true, true, 2, 15, 1), (first.dead, first.deathAnimator.enabled, sushi.sushi, data.score, data.enemies[EnemyType.Normal]));
@@ -115,7 +111,7 @@ namespace Game.Tests
 			Assert.False(first.gameObject.activeSelf);
 
 			Enemy strong = World.OnScreenEnemy(s, e => e.health > 1);
-			Slap(s, strong);
+			World.Slap(s, strong);
 			float distance = strong.transform.position.magnitude;
 			while (strong.health > 1) { distance = strong.transform.position.magnitude; s.Step(); }
 			Assert.True(strong.transform.position.magnitude > distance, "knocked back");
@@ -123,12 +119,12 @@ namespace Game.Tests
 			s.Wait(0.6f);
 			Assert.Equal((false, true, true), (strong.dead, strong.collider.enabled, strong.renderer.enabled));
 
-			Slap(s, strong);
+			World.Slap(s, strong);
 			s.Wait(0.5f);
 			Assert.Equal((true, 0), (strong.dead, sushi.sushi));
 			Enemy next = World.OnScreenEnemy(s, e => !e.dead);
 			float health = next.health;
-			Slap(s, next);
+			World.Slap(s, next);
 			Assert.Equal((null, 0), (tentacle.target, tentacle.targets.Count));
 			s.Wait(0.5f);
 			Assert.Equal(health, next.health);
@@ -158,7 +154,7 @@ namespace Game.Tests
 			var spawned = new List<(float time, Enemy enemy, float fromPoint)>();
 			for (float end = Time.time + 5.5f; Time.time < end;)
 			{
-				if (geist.health > 0 && Mathf.Abs(geist.transform.position.x) < 8.4f) Slap(s, geist);
+				if (geist.health > 0 && Mathf.Abs(geist.transform.position.x) < 8.4f) World.Slap(s, geist);
 				else s.Step();
 				foreach (Enemy e in World.Enemies().Where(e => e != geist && e.lane < Lanes.Max && !spawned.Any(x => x.enemy == e)))
 					spawned.Add((Time.time, e, (e.transform.position - points[(int)e.lane]).magnitude));
@@ -184,7 +180,7 @@ namespace Game.Tests
 		[Fact]
 		public void J10_EachHitCostsPanpanATentacleAndTheGameOverButtonSavesOneAndLeaves()
 		{
-			var s = Battle(World.Veteran(d => d.tentaclesLeft = 2));
+			var s = World.Battle(World.Veteran(d => d.tentaclesLeft = 2));
 			Panpan panpan = Panpan.instance;
 			Func<int> tentacles = () => panpan.healthTentacles.Cast<Transform>().Count(t => t.gameObject.activeSelf);
 			Assert.Equal((2, 2), (panpan.health, tentacles()));
@@ -199,7 +195,7 @@ namespace Game.Tests
 			Until(s, () => panpan.dead);
 			Assert.All(World.Enemies().Where(e => !e.leaving), e => Assert.True(e.paused));
 			s.Wait(1.1f);
-			Assert.NotNull(Engine.FindGameObject("Main Menu Button"));
+			Assert.NotNull(GameObject.Find("Main Menu Button"));
 			s.Tap("Game Over Button");
 			Assert.Equal((1, 1, 0), (PlayerStats.instance.tentaclesLeft, GameData.current.tentaclesLeft, ChallengeTracker.instance.pancallo.count));
 			Assert.False(Spawner.instance.IsInvoking("Spawn"));
@@ -212,7 +208,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheMainMenuButtonAfterDeathSavesATentacleAndLeadsToTheMainMenu()
 		{
-			var s = Battle(World.Veteran(d => d.tentaclesLeft = 2));
+			var s = World.Battle(World.Veteran(d => d.tentaclesLeft = 2));
 			s.Wait(1f);
 			Panpan.instance.TakeDamage(EnemyType.Normal, 2);
 			s.Wait(1f);
@@ -225,7 +221,7 @@ namespace Game.Tests
 		[Fact]
 		public void CanISlapCountsQueuedAndStrikingSlapsAgainstTheSushiButAFrozenEnemyAlwaysCanBe()
 		{
-			Battle(World.Veteran());
+			World.Battle(World.Veteran());
 			SushiManager sushi = SushiManager.instance;
 			sushi.sushi = 2;
 			Assert.Equal((true, false, false), (sushi.CanISlap(1, false, false), sushi.CanISlap(1, true, false), sushi.CanISlap(2, false, false)));
@@ -236,7 +232,7 @@ namespace Game.Tests
 		[Fact]
 		public void SlapCombosGiveSteadyAndJumpBonusesFromFourKillsAndTheScoreStopsAtZero()
 		{
-			var s = Battle(World.Veteran());
+			var s = World.Battle(World.Veteran());
 			BreakdownData data = BreakdownData.instance;
 			data.SlappingCombo(7);
 			Assert.Equal(4 * 10 + 2 * 25, data.score);
@@ -257,7 +253,7 @@ namespace Game.Tests
 		[Fact]
 		public void PastWave15TheLastWaveComesFasterEveryTwoWaves()
 		{
-			Battle(World.Veteran(d => { for (int i = 0; i < 17; i++) d.campaignWaveScores.Add(new CampaignWaveRecord(i)); }));
+			World.Battle(World.Veteran(d => { for (int i = 0; i < 17; i++) d.campaignWaveScores.Add(new CampaignWaveRecord(i)); }));
 			Spawner spawner = Spawner.instance;
 			Assert.Equal(15, spawner.GetComponentInChildren<Wave>().index);
 			float last = spawner.GetComponentInChildren<Wave>().beat;

@@ -25,7 +25,7 @@ namespace Game.Tests
 
 		static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
 
-		static bool Active(string name) => Engine.FindGameObject(name) != null;
+		static bool Active(string name) => GameObject.Find(name) != null;
 
 		static Player.Session Open(string scene, GameData save, System.Action before = null) => World.Open(scene, save, before, 2f);
 

@@ -27,16 +27,14 @@ namespace Game.Tests
 		static GameData Ranked(params (AbilityType type, int rank)[] ranks)
 			=> World.Veteran(d => { foreach (var (type, rank) in ranks) d.ChangePowerupRank(type, rank); });
 
-		static Player.Session Battle(GameData save) => World.Open("MainStageTest", save);
-
-		static AbilityType Shown(string side) => (AbilityType)Engine.FindGameObject(side + " Powerup Selection").GetComponent<PowerupSelection>().powerupType;
+		static AbilityType Shown(string side) => (AbilityType)GameObject.Find(side + " Powerup Selection").GetComponent<PowerupSelection>().powerupType;
 
 		/// <summary>The battle's sushi stage with the powerup at that rank chosen on the left, and the placed powerup.</summary>
 		static (Player.Session, T) Armed<T>(AbilityType type, int rank) where T : Powerup
 		{
 			GameData save = Ranked((type, rank));
 			save.leftPowerup = type;
-			var s = Battle(save);
+			var s = World.Battle(save);
 			s.Tap("Confirm Button");
 			s.Wait(1f);
 			return (s, World.Find<T>());
@@ -54,7 +52,7 @@ namespace Game.Tests
 		[Fact]
 		public void J6_ArrowsOfferNoneAndRankedPowerupsNotShownOppositeAndConfirmPlacesThem()
 		{
-			var s = Battle(Ranked((AbilityType.Blowfish, 1), (AbilityType.Mochi, 2)));
+			var s = World.Battle(Ranked((AbilityType.Blowfish, 1), (AbilityType.Mochi, 2)));
 			var seen = new List<(AbilityType, AbilityType)> { (Shown("Left"), Shown("Right")) };
 			foreach (string arrow in new[] { "Left Selection Next", "Left Selection Next", "Right Selection Next", "Right Selection Next",
 				"Left Selection Previous", "Right Selection Next" })
@@ -64,8 +62,8 @@ namespace Game.Tests
 			}
 			var (B, M, N) = (AbilityType.Blowfish, AbilityType.Mochi, AbilityType.None);
 			Assert.Equal(new[] { (N, N), (B, N), (M, N), (M, B), (M, N), (B, N), (B, M) }, seen);
-			Assert.True(Engine.FindGameObject("Right Mochi Image").activeSelf);
-			Animator selection = Engine.FindGameObject("Powerup Selection").GetComponent<Animator>();
+			Assert.True(GameObject.Find("Right Mochi Image").activeSelf);
+			Animator selection = GameObject.Find("Powerup Selection").GetComponent<Animator>();
 			s.Tap("Confirm Button");
 			s.Wait(1f);
 			Assert.Equal((true, false, Manager.Stages.Sushi), (selection.GetBool("Confirmed"), selection.gameObject.activeSelf, World.Find<Manager>().stage));
@@ -82,11 +80,11 @@ namespace Game.Tests
 			World.MakeSushi(s);
 			Enemy enemy = World.OnScreenEnemy(s, e => FromPanpan(e) < Blowfish.Radius - 0.5f);
 			s.Tap(blowfish.name);
-			Assert.True(Blowfish.Activated && Engine.FindGameObject("Blowfish Effect") != null);
+			Assert.True(Blowfish.Activated && GameObject.Find("Blowfish Effect") != null);
 			s.Wait(0.3f);
 			Assert.True(enemy.paused && FromPanpan(enemy) > Blowfish.Radius);
 			s.Wait(Blowfish.Duration);
-			Assert.False(Blowfish.Activated || Engine.FindGameObject("Blowfish Effect") != null);
+			Assert.False(Blowfish.Activated || GameObject.Find("Blowfish Effect") != null);
 		}
 
 		[Fact]
@@ -100,7 +98,7 @@ namespace Game.Tests
 			var enemies = Object.FindObjectsOfType<Enemy>().Where(e => !(e is TutorialEnemy) && e.collider.enabled).ToList();
 			var healths = enemies.Select(e => e.health).ToList();
 			s.Tap(krunchy.name);
-			Assert.True(Engine.FindGameObject("Krunchy Roll 2") != null && krunchy.used && fill.fillAmount < 0.01f);
+			Assert.True(GameObject.Find("Krunchy Roll 2") != null && krunchy.used && fill.fillAmount < 0.01f);
 			for (int i = 0; i < 3; i++) s.Step();
 			var before = enemies.Select(e => (e.health, FromPanpan(e))).ToList();
 			Assert.Equal(healths, before.Select(b => b.health));
@@ -108,7 +106,7 @@ namespace Game.Tests
 			Assert.All(enemies.Zip(before), p => Assert.True(p.First.health == p.Second.health - 1 && (p.First.dead || FromPanpan(p.First) > p.Second.Item2)));
 			s.Wait(Krunchy.Cooldown / 2);
 			Assert.Equal(0.5f, fill.fillAmount, 1);
-			Assert.Null(Engine.FindGameObject("Krunchy Effect"));
+			Assert.Null(GameObject.Find("Krunchy Effect"));
 			s.Wait(Krunchy.Cooldown / 2);
 			Assert.Equal((false, 1f), (krunchy.used, fill.fillAmount));
 			s.Tap(krunchy.name);
@@ -126,7 +124,7 @@ namespace Game.Tests
 			Assert.Equal(Mochi.SpeedPercentage * stride, Stride(s, enemy), 3);
 			Assert.True(enemy.powerupInteraction.coldBreaths[0].GetComponent<ParticleSystem>().isPlaying);
 			Assert.Same(mochi.frost, Camera.main.GetComponent<SimpleBlit>().TransitionMaterial);
-			Animator effect = Engine.FindGameObject("Mochi Effect").GetComponent<Animator>();
+			Animator effect = GameObject.Find("Mochi Effect").GetComponent<Animator>();
 			s.Wait(1f);
 			Assert.Equal(mochi.maxBlitIndex, mochi.frost.GetFloat("_Cutoff"), 3);
 			s.Wait(Mochi.Duration - 1f);
@@ -146,13 +144,13 @@ namespace Game.Tests
 			s.Tap(volcano.name);
 			var shake = Camera.main.GetComponent<CameraShake>();
 			Assert.Equal((shake.ChromaticAberration, Volcano.TouchInflationDuration), (shake.GetComponent<VignetteAndChromaticAberration>().chromaticAberration, shake.degree));
-			Assert.NotNull(Engine.FindGameObject("Volcano Effect"));
+			Assert.NotNull(GameObject.Find("Volcano Effect"));
 			s.Wait(1f);
 			Assert.True(enemy.powerupInteraction.burning && enemy.powerupInteraction.fire.activeSelf);
 			Assert.InRange(health - enemy.health, Volcano.DPS - 0.05f, Volcano.DPS + 0.05f);
 			Assert.Equal(0f, shake.GetComponent<VignetteAndChromaticAberration>().chromaticAberration);
 			s.Wait(Volcano.Duration - 0.9f);
-			Assert.False(Engine.FindGameObject("Volcano Effect") != null || PowerupInteraction.UnorderedActiveObjects.Any(p => p.burning));
+			Assert.False(GameObject.Find("Volcano Effect") != null || PowerupInteraction.UnorderedActiveObjects.Any(p => p.burning));
 		}
 
 		[Fact]
@@ -170,7 +168,7 @@ namespace Game.Tests
 			for (int slaps = 0; slaps < 3; slaps++)
 			{
 				Enemy enemy = World.OnScreenEnemy(s, e => !e.dead);
-				s.Tap(Camera.main.WorldToScreenPoint(enemy.transform.position));
+				World.Slap(s, enemy);
 				s.Wait(0.5f);
 			}
 			Assert.Equal((SushiMaker.MaxSushi, true), (SushiManager.instance.sushi, maker.sushi <= 1 && count.text == maker.sushi.ToString()));
@@ -179,7 +177,7 @@ namespace Game.Tests
 		[Fact]
 		public void J11_AHookDraggedOntoAnEnemyCatchesItButNotAWalrusAndIsBackAfterItsCooldown()
 		{
-			var s = Battle(World.Veteran());
+			var s = World.Battle(World.Veteran());
 			s.Tap("Confirm Button");
 			s.Wait(1f);
 			Assert.True(Object.FindObjectsOfType<Hook>().All(h => h.entered && Mathf.Abs(h.transform.position.x) == 7.5f));
@@ -187,7 +185,7 @@ namespace Game.Tests
 			World.MakeSushi(s);
 			Enemy walrus = World.OnScreenEnemy(s);
 			string side = walrus.transform.position.x < 0 ? "Left" : "Right";
-			Hook hook = Engine.FindGameObject(side + " Hook").GetComponent<Hook>();
+			Hook hook = GameObject.Find(side + " Hook").GetComponent<Hook>();
 			Vector3 rest = hook.transform.position;
 			s.Drag(side + " Hook", walrus.name);
 			s.Wait(0.2f);
@@ -214,8 +212,8 @@ namespace Game.Tests
 		{
 			GameData save = Ranked((AbilityType.Blowfish, 1), (AbilityType.SushiMaker, 3), (AbilityType.Volcano, 2));
 			save.rightPowerup = AbilityType.Volcano;
-			Battle(save);
-			var left = Engine.FindGameObject("Left Powerup Selection").GetComponent<PowerupSelection>();
+			World.Battle(save);
+			var left = GameObject.Find("Left Powerup Selection").GetComponent<PowerupSelection>();
 			var seen = new List<AbilityType>();
 			for (int i = 0; i < 4; i++)
 			{

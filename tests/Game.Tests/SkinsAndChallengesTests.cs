@@ -87,7 +87,7 @@ namespace Game.Tests
         // Confirms the powerup choice (none) as soon as it shows.
         static void StartSushi(Player.Session s)
         {
-            while (Engine.FindGameObject("Confirm Button") == null) s.Step();
+            while (GameObject.Find("Confirm Button") == null) s.Step();
             s.Tap("Confirm Button");
             s.Wait(1f);
         }

@@ -50,7 +50,7 @@ namespace Game.Tests
 			Slap(s, 8);
 			Assert.Equal((Stage.Slap, 4), (tutorial.stage, sushi.sushi));
 			Slap(s, 1);
-			Assert.Equal((Stage.Hook, 3, null), (tutorial.stage, sushi.sushi, Engine.FindGameObject("Nori")));
+			Assert.Equal((Stage.Hook, 3, null), (tutorial.stage, sushi.sushi, GameObject.Find("Nori")));
 			s.Wait(3f);
 			s.Drag("Left Hook", "Tutorial Enemy 0");
 			s.Wait(0.5f);

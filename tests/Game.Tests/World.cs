@@ -103,6 +103,12 @@ namespace Game.Tests
 			throw new TimeoutException("no enemy came");
 		}
 
+		/// <summary>A tap on the enemy: the slap a player gives it.</summary>
+		public static void Slap(Player.Session s, Enemy e) => s.Tap(Camera.main.WorldToScreenPoint(e.transform.position));
+
+		/// <summary>The battle scene, opened through Loading with the save.</summary>
+		public static Player.Session Battle(GameData save) => Open("MainStageTest", save);
+
 		/// <summary>Makes sushi when it runs low and slaps the nearest enemy, until the wave ends (or 400 tries).</summary>
 		public static void SlapUntilTheWaveEnds(Player.Session s)
 		{
@@ -111,7 +117,7 @@ namespace Game.Tests
 			{
 				if (SushiManager.instance.sushi < 2) MakeSushi(s);
 				Enemy target = Enemies().Where(OnScreen).OrderBy(e => e.transform.position.magnitude).FirstOrDefault();
-				if (target != null) s.Tap(Camera.main.WorldToScreenPoint(target.transform.position));
+				if (target != null) Slap(s, target);
 				s.Wait(0.2f);
 			}
 		}
