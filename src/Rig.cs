@@ -172,6 +172,7 @@ public class Rig<T>
         int iteration = 0;
         do
         {
+            System.Array.Clear(priorityValues, 0, rigLength);
             List<float> temp = new List<float>();
             foreach (float item in logContentsDev)
                 temp.Add(item);
@@ -191,7 +192,7 @@ public class Rig<T>
                             priorityValues[j]++;
                         }
                     }
-                    else
+                    else if (j == temp.Count - 1)
                         skip++;
                 }
 
@@ -477,7 +478,7 @@ public class Rig<T>
                 iterations--;
             } while (iterations > 0);
 
-            bool withholdLoopExit = true;
+            bool withholdLoopExit = data.Any(d => !withholdIndexes.Contains(d.index));
             while (withholdLoopExit)
             {
                 withholdLoopExit = false;
@@ -543,7 +544,7 @@ public class Rig<T>
                 iterations--;
             } while (iterations > 0);
 
-            bool withholdLoopExit = true;
+            bool withholdLoopExit = data.Any(d => !withholdIndexes.Contains(d.index));
             while (withholdLoopExit)
             {
                 withholdLoopExit = false;
@@ -678,7 +679,7 @@ public class Rig<T>
                     data[i].index--;
 
             rigLength--;
-            logContents.Remove(index);
+            logContents.Remove(rigLength);
             indexedValues.RemoveAt(index);
             initSizes.RemoveAt(index);
             maxSizes.RemoveAt(index);
@@ -756,7 +757,7 @@ public class Rig<T>
             if (rigElement == null)
                 return false;
 
-            return base.Equals(obj) && this.value.Equals(rigElement.value) && (this.index == rigElement.index);
+            return this.value.Equals(rigElement.value) && (this.index == rigElement.index);
         }
         public bool Equals(RigElement rigElement)
         {

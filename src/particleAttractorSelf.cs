@@ -25,9 +25,8 @@ public class particleAttractorSelf : MonoBehaviour {
 		numParticlesAlive = ps.GetParticles(m_Particles);
 		float step = speed * Time.deltaTime;
 
-		// The i + 1 bound keeps the neighbour index inside the array when every slot holds a live
-		// particle.
-		for (int i = 0; i < numParticlesAlive && i + 1 < m_Particles.Length; i++) {
+		// The i + 1 bound keeps the neighbour among the live particles.
+		for (int i = 0; i + 1 < numParticlesAlive; i++) {
 			m_Particles[i].position = Vector3.SlerpUnclamped(m_Particles[i].position, m_Particles[i+1].position, step);
 		}
 

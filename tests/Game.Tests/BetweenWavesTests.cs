@@ -209,6 +209,7 @@ namespace Game.Tests
 			Assert.True(Vector3.LerpUnclamped(a, target, step) == At(linear));
 			Assert.True(Vector3.MoveTowards(a, target, step) == At(move));
 			Assert.True(Vector3.SlerpUnclamped(a, b, step) == At(self));
+			Assert.True(b == At(self, 1));  // the last live particle has no neighbour to chase
 			Assert.True(Vector3.SlerpUnclamped(a, target, step) == At(spherical));
 		}
 

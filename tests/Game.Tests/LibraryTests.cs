@@ -103,6 +103,10 @@ namespace Game.Tests
                 Assert.Equal(new[] { 1, 2, 3, 4 }, got);
             }
             Assert.Equal(0, new Sack<int>().GetValue(true));
+            var once = Enumerable.Range(0, 4).Select(i => sack.GetValue(false)).OrderBy(v => v);
+            Assert.Equal(new[] { 1, 2, 3, 4 }, once);
+            Assert.True(sack.isEmpty);
+            Assert.Equal(0, sack.GetValue(false));
         }
 
         // Four values of one copy each, as the spawner fills its lanes.
@@ -139,6 +143,19 @@ namespace Game.Tests
                 int withhold = i % 4;
                 Assert.NotEqual(withhold, rig.IndexOf(rig.GetValue(withhold)));
             }
+            // Withholding every index leaves nothing to withhold: the draw still returns.
+            Assert.True(rig.Contains(rig.GetValue(new[] { 0, 1, 2, 3 })));
+            Assert.True(rig.Contains(rig.GetValue(new List<int> { 0, 1, 2, 3 })));
+        }
+
+        [Fact]
+        public void RigDrawsOnAfterAValueIsRemoved()
+        {
+            UnityEngine.Random.InitState(9);
+            var rig = FourLanes();
+            Assert.True(rig.Remove(1));
+            for (int i = 0; i < 50; i++)
+                Assert.Contains(rig.GetValue(), new[] { "a", "c", "d" });
         }
 
         [Fact]

@@ -111,6 +111,7 @@ namespace MITETOR.RandomCollections
             else if (getdata.Count > 0)
             {
                 T value = getdata[0];
+                getdata.RemoveAt(0);
                 if (autorefill)
                     Refill();
                 return value;
