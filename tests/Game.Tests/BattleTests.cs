@@ -78,9 +78,17 @@ namespace Game.Tests
 		public void J7_IngredientsInTurnMakeSushiUpToTheLimitAndOneAheadRestartsTheCombo()
 		{
 			var s = SushiStage(World.Veteran());
+			GameObject noriReady = GameObject.Find("Nori Ready");
+			Player.Scenes.Set(GameObject.Find("Nori").GetComponent<Ingredient>(), "idleState", null);
 			SushiManager sushi = SushiManager.instance;
 			BreakdownData data = BreakdownData.instance;
-			World.MakeSushi(s);
+			s.Tap("Nori");
+			s.Wait(0.1f);
+			Assert.False(noriReady.activeSelf, "an ingredient without an idle state still leaves the ready state");
+			s.Tap("Rice");
+			s.Wait(0.1f);
+			s.Tap("Protein");
+			s.Wait(0.1f);
 			Assert.Equal((3, "3", 5), (sushi.sushi, GameObject.Find("Sushi Count").GetComponent<Text>().text, data.score));
 			World.MakeSushi(s, 4);
 			Assert.Equal((15, 25, 0), (sushi.sushi, data.score, ChallengeTracker.instance.pancallo.count));
@@ -128,6 +136,13 @@ namespace Game.Tests
 			Assert.Equal((null, 0), (tentacle.target, tentacle.targets.Count));
 			s.Wait(0.5f);
 			Assert.Equal(health, next.health);
+
+			World.MakeSushi(s);
+			Enemy bare = World.OnScreenEnemy(s, e => !e.dead && e.health <= 1);
+			bare.deathAnimator = null;
+			World.Slap(s, bare);
+			s.Wait(0.5f);
+			Assert.False(bare.gameObject.activeSelf, "killed without a death animation");
 		}
 
 		[Fact]
@@ -203,6 +218,31 @@ namespace Game.Tests
 			Assert.Equal(1, GameData.current.tentaclesLeft);
 			s.Wait(2f);
 			Assert.Equal("Shop", World.Scene);
+		}
+
+		[Fact]
+		public void ADuplicatePanpanLeavesTheFirstAndTheSavedTentacles()
+		{
+			var s = World.Battle(World.Veteran(d => d.tentaclesLeft = 2));
+			Panpan panpan = Panpan.instance;
+			Object.Instantiate(panpan.gameObject);
+			s.Step();
+			Assert.Equal((panpan, 2), (Panpan.instance, GamePersistenceUtil.currentGameData.tentaclesLeft));
+		}
+
+		[Fact]
+		public void ASlappedJawsEndsTheWave()
+		{
+			var s = SushiStage(World.Veteran());
+			var manager = World.Find<Manager>();
+			World.MakeSushi(s, 5);
+			typeof(Player.Scenes).GetMethod("EnemyPrefab", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+				.MakeGenericMethod(typeof(Jaws)).Invoke(null, new object[] { "Enemy Jaws", EnemyType.Jaws, 1f, 1f, 1, 1 });
+			var jaws = Object.Instantiate(Resources.Load<GameObject>("Enemies/Enemy Jaws"), new Vector3(3, 0, 0), Quaternion.identity).GetComponent<Jaws>();
+			s.Step();
+			World.Slap(s, jaws);
+			s.Wait(1f);
+			Assert.Equal((true, Manager.Stages.End), (jaws.dead, manager.stage));
 		}
 
 		[Fact]

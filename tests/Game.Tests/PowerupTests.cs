@@ -5,6 +5,7 @@ using MITETOR.Unity.SushiSlap.Battle;
 using MITETOR.Unity.SushiSlap.Battle.Defenses;
 using MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups;
 using MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups.Derived;
+using MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups.Effects;
 using MITETOR.Unity.SushiSlap.Battle.Enemies;
 using MITETOR.Unity.SushiSlap.Battle.Spawning;
 using MITETOR.Unity.SushiSlap.Battle.Sushi;
@@ -85,6 +86,34 @@ namespace Game.Tests
 			Assert.True(enemy.paused && FromPanpan(enemy) > Blowfish.Radius);
 			s.Wait(Blowfish.Duration);
 			Assert.False(Blowfish.Activated || GameObject.Find("Blowfish Effect") != null);
+		}
+
+		[Fact]
+		public void ADuplicatePowerupIsDestroyedAndTheFirstStaysTheInstance()
+		{
+			var (s, blowfish) = Armed<Blowfish>(AbilityType.Blowfish, 1);
+			Kraken kraken = new GameObject("Kraken").AddComponent<Kraken>();
+			s.Step();
+			Object.Instantiate(blowfish.gameObject);
+			Object.Instantiate(kraken.gameObject);
+			s.Wait(0.1f);
+			Assert.Equal((blowfish, kraken), (Blowfish.instance, Kraken.instance));
+		}
+
+		[Fact]
+		public void ElectricityTakesItsInteractionAndArcsOnlyToOthers()
+		{
+			World.Start("Loading");
+			var own = new GameObject("Enemy").AddComponent<PowerupInteraction>();
+			own.Activate();
+			GameObject spark = new GameObject("Electricity");
+			spark.SetActive(false);
+			var electricity = spark.AddComponent<Electricity>();
+			electricity.powerupInteraction = own;
+			own.electricity = electricity;
+			electricity.arcs = 1;
+			spark.SetActive(true);
+			Assert.Equal((own, 1), (electricity.powerupInteraction, electricity.arcs));
 		}
 
 		[Fact]

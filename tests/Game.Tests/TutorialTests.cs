@@ -82,6 +82,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ADuplicateTutorialManagerLeavesTheFirstInPlace()
+		{
+			var s = Tutorial();
+			TutorialManager tutorial = TutorialManager.instance;
+			Object.Instantiate(tutorial.gameObject);
+			s.Step();
+			Assert.Equal(tutorial, TutorialManager.instance);
+		}
+
+		[Fact]
 		public void RunningOutOfSushiPlaysTheReminderOnceThenMovesOnToHook()
 		{
 			var s = Tutorial();

@@ -72,6 +72,7 @@ namespace MITETOR.Unity.SushiSlap.Battle
 
 			void OnDestroy()
 			{
+				if (_instance != gameObject) { return; }
 				_instance = null; 
 
 				if (!this.dead) { SaveTentacleData (false); }

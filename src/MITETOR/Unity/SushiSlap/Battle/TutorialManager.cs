@@ -102,7 +102,7 @@ namespace MITETOR.Unity.SushiSlap.Battle
 		
 		private void OnDestroy()
 		{
-			_instance = null;
+			if(_instance == gameObject) _instance = null;
 		}
 		
 		private void Start()

@@ -66,7 +66,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Display
 
 		void OnDestroy()
 		{
-			_instance = null;
+			if ( _instance == gameObject ) _instance = null;
 		}
 
 		private void Start()

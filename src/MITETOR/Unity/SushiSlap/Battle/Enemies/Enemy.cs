@@ -610,17 +610,20 @@ namespace MITETOR.Unity.SushiSlap.Battle.Enemies
 			invulnerable						=	true;
 			paused								=	true;
 
-			int randomDeath						=	UnityEngine.Random.Range( 1, deathAnimationClips.Length );
+			if ( deathAnimator != null && deathAnimationClips.Length > 0 )
+			{
+				int randomDeath						=	UnityEngine.Random.Range( 1, deathAnimationClips.Length + 1 );
 
-			deathAnimator.SetInteger( "Death", randomDeath );
+				deathAnimator.SetInteger( "Death", randomDeath );
 
-			deathAnimator.enabled	=	true;
+				deathAnimator.enabled	=	true;
 
-			yield return new WaitForSeconds( deathAnimationClips[ randomDeath - 1 ].length );
+				yield return new WaitForSeconds( deathAnimationClips[ randomDeath - 1 ].length );
 
-			deathAnimator.SetInteger( "Death", 0 );
+				deathAnimator.SetInteger( "Death", 0 );
 
-			deathAnimator.enabled	=	false;
+				deathAnimator.enabled	=	false;
+			}
 
 			invulnerable						=	false;
 			paused								=	false;

@@ -16,11 +16,11 @@ namespace MITETOR.Unity.SushiSlap.Battle.Enemies
             }
             else if (instance != this)
             {
-                DestroySelf(false, false);
+                base.DestroySelf(false, false);
             }
         }
 
-        public void DestroySelf(bool playerInitiated, bool playDeathAnimation = false)
+        public override void DestroySelf(bool playerInitiated, bool playDeathAnimation = false)
         {
             spawner.WaveEnd();
             base.DestroySelf(playerInitiated, playDeathAnimation);

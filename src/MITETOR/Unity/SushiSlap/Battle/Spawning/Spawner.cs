@@ -108,7 +108,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Spawning
 
 		void OnDestroy()
 		{
-			_instance = null;
+			if (_instance == gameObject) _instance = null;
 		}
 
 		void Spawn ()

@@ -73,7 +73,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Sushi
 			if (newstate != state)
 			{
 				state = newstate;
-				idleState.SetActive(false);
+				if (idleState != null) idleState.SetActive(false);
 				readyState.SetActive(false);
 				wrongState.SetActive(false);
 

@@ -60,7 +60,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Sushi
 
 		private void OnDestroy()
 		{
-			_instance = null;
+			if (_instance == gameObject) _instance = null;
 		}
 		#endregion
 

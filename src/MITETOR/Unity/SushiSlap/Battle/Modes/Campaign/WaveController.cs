@@ -46,7 +46,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Modes.Campaign
 
         private void OnDestroy()
         {
-            _instance = null;
+            if (_instance == gameObject) _instance = null;
         }
 
         private void Start()

@@ -158,7 +158,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups.Derived
 
         private void OnDestroy()
         {
-            _instance = null;
+            if (_instance == gameObject) _instance = null;
         }
     }
 }

@@ -134,7 +134,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups.Derived
 
         private void OnDestroy()
         {
-            _instance = null;
+            if (_instance == gameObject) _instance = null;
         }
 
         // Coroutines / Helper Methods

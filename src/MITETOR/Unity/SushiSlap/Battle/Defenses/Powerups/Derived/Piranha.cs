@@ -122,7 +122,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups.Derived
 
         private void OnDestroy()
         {
-            _instance = null;
+            if (_instance == gameObject) _instance = null;
         }
 
         public override int rank

@@ -124,7 +124,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups.Derived
         {
             while (IsInvoking("MakeSushi")) CancelInvoke("MakeSushi");
 
-            Invoke("MakeSushi", Frequency);
+            Invoke("MakeSushi", pauseDuration + Frequency);
         }
 
         // Util Methods
@@ -163,7 +163,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups.Derived
 
         private void OnDestroy()
         {
-            _instance = null;
+            if (_instance == gameObject) _instance = null;
         }
 
         // Touch Detection API

@@ -36,7 +36,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups.Derived
 
         void OnDestroy()
         {
-            _instance = null;
+            if (_instance == gameObject) _instance = null;
         }
 
         static public AbilityType PowerupType

@@ -73,7 +73,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups.Effects
             }
             set
             {
-                if (_powerupInteraction.electricity == this)
+                if (_powerupInteraction != null && _powerupInteraction.electricity == this)
                 {
                     _powerupInteraction.electricity = null;
                 }
@@ -94,7 +94,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups.Effects
                 {
                     foreach (PowerupInteraction pi in PowerupInteraction.UnorderedActiveObjects)
                     {
-                        if (pi != this)
+                        if (pi != powerupInteraction)
                         {
                             float dist = (transform.position - pi.transform.position).magnitude;
 
