@@ -76,14 +76,14 @@ public class PowerReset : TouchInteractable {
 
 	IEnumerator Wait() {
 		boxCol = GetComponent<BoxCollider2D>();
+		// The collider stays off through the effect and for one second after the ad call, and
+		// then the touch object is shown again.
+		boxCol.enabled = false;
 	yield return new WaitForSeconds(2);
 		
 	effect.SetActive(false);
 	AdHandling();
 
-		// The collider stays off for one second after the ad call, and then the touch object is
-		// shown again.
-		boxCol.enabled = false;
 	yield return new WaitForSeconds(1);
 		boxCol.enabled = true;
 

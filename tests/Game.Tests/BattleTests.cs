@@ -185,6 +185,7 @@ namespace Game.Tests
 			Func<int> tentacles = () => panpan.healthTentacles.Cast<Transform>().Count(t => t.gameObject.activeSelf);
 			Assert.Equal((2, 2), (panpan.health, tentacles()));
 			s.Wait(1f); // the hurt shown at the start puts touches to sleep for its clip
+			Assert.Equal(0f, ScreenTransitionManager.instance.materials.Max(m => m.GetFloat("_Cutoff"))); // the wipe has uncovered the battle
 			s.Tap("Confirm Button");
 			s.Wait(1f);
 			World.MakeSushi(s, 6);

@@ -70,6 +70,7 @@ namespace Game.Tests
 
 			Animator chest = GameObject.Find("Chest").GetComponent<Animator>();
 			Assert.True(chest.GetBool("From Battle") && !chest.GetBool("Opened"));
+			s.Wait(1.1f); // the chest opens once it has fallen
 			s.Tap("Chest");
 			Assert.True(chest.GetBool("Opened"));
 			int ads = Ads();

@@ -128,6 +128,7 @@ namespace Game.Tests
 			Assert.Equal("EnemyIntro", World.Scene);
 			s.Wait(1f);
 			Assert.NotEqual("EnemyIntro", World.Scene);
+			Assert.Equal(SceneTransitionManager.States.EnemyIntro, SceneTransitionManager.instance.previousState); // one leave for the tap
 
 			s = ToMainMenu(null, dir);
 			s.Tap("Level Select Button");

@@ -165,6 +165,17 @@ namespace Game.Tests
 			Assert.Equal((new Vector2(960, 540), new Vector2(216, 216), new Vector2(116, 216)), (swipe.origin, swipe.distance, swipe.speed));
 			Assert.True(new Vector3(2, 2, 0) == swipe.worldDistance);
 			Assert.Same(Swipe.zero, finder.FindSwipe(4));
+
+			s.Step(new[] { Finger(960, 540, TouchPhase.Began) });
+			own.RegisterTouch(4);
+			Object.Destroy(own.gameObject);
+			s.Step(new[] { Finger(960, 540, TouchPhase.Stationary) });
+			s.Step(new[] { Finger(960, 540, TouchPhase.Ended) });
+			s.Step(new[] { Finger(960, 540, TouchPhase.Began) });
+			var next = new GameObject("Next").AddComponent<Receiver>();
+			next.RegisterTouch(4);
+			s.Step(new[] { Finger(960, 540, TouchPhase.Ended) });
+			Assert.Single(next.swipes);
 		}
 
 		[Fact]
@@ -172,6 +183,7 @@ namespace Game.Tests
 		{
 			World.Start("Destroy Test 2");
 			var swipe = new Swipe(Vector2.zero, Vector2.zero, new Vector2(960, 540));
+			Assert.True(Vector3.zero == swipe.worldSpeed);
 			swipe.position = new Vector2(1068, 540);
 			swipe.position = new Vector2(1068, 648);
 			swipe.position = new Vector2(1014, 648);

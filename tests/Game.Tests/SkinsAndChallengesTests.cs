@@ -66,6 +66,22 @@ namespace Game.Tests
             Assert.Equal((5, true), (panpan.GetInteger("Skin Index"), panpan.GetBool("Decide")));
         }
 
+        [Fact]
+        public void SkinsReopenedMidTransitionShowOnlyTheWornSkinAndBrowseAgain()
+        {
+            var s = OpenSkins(World.Veteran());
+            Arrow(s, "Left"); // browsed, not worn
+            s.Tap("Skin Selection Back Button");
+            s.Wait(0.7f);
+            s.Tap("Left Skin Arrow"); // the selector closes during this transition
+            s.Wait(0.6f);
+            s.Tap("Skins Button");
+            s.Wait(1.2f);
+            Assert.Equal("Base Unlockled", Shown());
+            Arrow(s, "Left");
+            Assert.Equal("Scorpipan Locked 0", Shown());
+        }
+
         // Drags the hook onto the nearest hookable enemy on screen, following it.
         static void HookAnEnemy(Player.Session s, string hook)
         {
@@ -131,6 +147,8 @@ namespace Game.Tests
             s.Quit();
 
             s = OpenSkins(null, dir);
+            ChallengeTracker.instance.superSalmon.Increment(); // the next run counts on from the saved count
+            Assert.Equal(2, Saved(ChallengeType.SuperSalmon).count);
             Arrow(s, "Right");
             Assert.Equal("Seaform Unlockled", Shown());
             s.Tap("Wear Button");

@@ -48,6 +48,11 @@ public class SkinSelector : MonoBehaviour {
 		void OnEnable(){
 
 			SelectedSkin = GameData.current.currentSkin;
+			// Closing the selector stops a running transition before it clears the flag.
+			transitioning = false;
+			foreach(GameObject g in skintexts){
+				g.SetActive(false);
+			}
 			ActivateSkinVisualElements (SelectedSkin);
 			StartCoroutine (TellPanpanAnimatorToDecide ((int)SelectedSkin));
 		}

@@ -126,7 +126,9 @@ namespace MITETOR.Unity.SushiSlap.Breakdown {
 		/// 
 
 		public override void RegisterTouch(int fingerId) {
-			animator.SetBool("Opened", true);
+			if(canBeOpened) {
+				animator.SetBool("Opened", true);
+			}
 		}
 	}
 }

@@ -81,7 +81,7 @@ namespace MITETOR.Unity.SushiSlap.GameManagement
 
         public int threshold { get; protected set; }
 
-        public int count { get; protected set; }
+        public int count { get; internal set; }
 
         public ChallengeRecord record
         {

@@ -107,6 +107,11 @@ namespace MITETOR.Unity.SushiSlap.GameManagement
             challenges[4] = new ScorpionChallenge();
             challenges[5] = new SeaformChallenge();
             challenges[6] = new SuperSalmonChallenge();
+
+            for (int i = 0; i < NumberOfChallenges; i++)
+            {
+                challenges[i].count = GameData.current.GetChallengeCount((ChallengeType)i);
+            }
 		}
 	}
 }

@@ -36,10 +36,10 @@ namespace MITETOR.Unity.SushiSlap.GameManagement
 
             path = Path.Combine (path, DefaultSaveName);
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Create(path);
-
-            bf.Serialize(file, currentGameData);
-            file.Close();
+            using (FileStream file = File.Create(path))
+            {
+                bf.Serialize(file, currentGameData);
+            }
         }
          
         public static void LoadGame ()
@@ -49,9 +49,10 @@ namespace MITETOR.Unity.SushiSlap.GameManagement
             {
                 Devlog.Append("Saved game existed, printing loaded data...");
                 BinaryFormatter bf = new BinaryFormatter();
-                FileStream file = File.Open(path, FileMode.Open);
-                _currentGameData = (GameData)bf.Deserialize(file);
-                file.Close();
+                using (FileStream file = File.Open(path, FileMode.Open))
+                {
+                    _currentGameData = (GameData)bf.Deserialize(file);
+                }
                 Devlog.Append(_currentGameData.ToString());
             }
             else

@@ -1,7 +1,8 @@
 /*
  * Plays an introduction for the enemy tied to the selected wave, then moves to the next scene once
  * the player taps and the tap animation finishes. Waves with no entry in the intro list skip
- * straight to the next scene. Taps are ignored while the opening animation is still being set up.
+ * straight to the next scene. Taps are ignored while the opening animation is still being set up,
+ * and after the first tap or the leave.
  */
 using MITETOR.Unity.SushiSlap.Battle.Enemies;
 using MITETOR.Unity.SushiSlap.Battle.Modes.Campaign;
@@ -38,6 +39,7 @@ namespace MITETOR.Unity.SushiSlap.Miscellanous {
 
         void Update() {
             if (!initializing && Input.touches.Length > 0) {
+                initializing = true;
                 sceneAnimator.SetBool("Tapped", true);
                 // The wait matches this enemy's tap animation clip, so tappedAnimations is indexed
                 // by enemy value.
@@ -46,7 +48,7 @@ namespace MITETOR.Unity.SushiSlap.Miscellanous {
         }
 
         public void Leave() {
-            initializing = false;
+            initializing = true;
             StartCoroutine(SceneTransitionManager.instance.GoToScene(nextScene, false));
         }
 

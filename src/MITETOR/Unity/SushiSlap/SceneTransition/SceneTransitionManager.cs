@@ -135,16 +135,13 @@ namespace MITETOR.Unity.SushiSlap.SceneTransition
 					{
 						if(SceneManager.GetActiveScene().name.Equals(BattleScene))
 						{
-							// With more than 3 tentaclesLeft the normal reveal plays. With 3 or
-							// fewer, no reveal is started here and Panpan's health is set from
-							// tentaclesLeft instead, for example 2 tentacles gives health 2.
-							if(GameManagement.PlayerStats.instance.tentaclesLeft > 3)
-							{
-								ScreenTransitionManager.instance.reverse = true;
-								ScreenTransitionManager.instance.Cancel();
-								ScreenTransitionManager.instance.Begin();
-							}
-							else
+							// The normal reveal plays. With 3 or fewer tentaclesLeft, Panpan's
+							// health is also set from tentaclesLeft, for example 2 tentacles gives
+							// health 2.
+							ScreenTransitionManager.instance.reverse = true;
+							ScreenTransitionManager.instance.Cancel();
+							ScreenTransitionManager.instance.Begin();
+							if(GameManagement.PlayerStats.instance.tentaclesLeft <= 3)
 							{
 								Battle.Panpan.instance.health = GameManagement.PlayerStats.instance.tentaclesLeft;
 							}

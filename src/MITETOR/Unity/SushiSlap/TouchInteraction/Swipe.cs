@@ -38,7 +38,7 @@ namespace MITETOR.Unity.SushiSlap.TouchInteraction
                 this.distance += newDistance;
                 this.speed = newDistance;
                 this.worldDistance = Camera.main.ScreenToWorldPoint(this.distance + this.origin) - this.worldOrigin;
-                this.worldSpeed = this.speed * (this.worldDistance.magnitude / this.distance.magnitude);
+                this.worldSpeed = Camera.main.ScreenToWorldPoint(this.speed + this.origin) - this.worldOrigin;
                 this.worldPosition = Camera.main.ScreenToWorldPoint(this._position);
             }
         }
@@ -51,7 +51,7 @@ namespace MITETOR.Unity.SushiSlap.TouchInteraction
             this._position = origin;
             this.worldOrigin = Camera.main.ScreenToWorldPoint(origin);
             this.worldDistance = Camera.main.ScreenToWorldPoint(distance + origin) - this.worldOrigin;
-            this.worldSpeed = speed * (this.worldDistance.magnitude / this.distance.magnitude);
+            this.worldSpeed = Camera.main.ScreenToWorldPoint(speed + origin) - this.worldOrigin;
             this.worldPosition = this.worldOrigin;
         }
     }

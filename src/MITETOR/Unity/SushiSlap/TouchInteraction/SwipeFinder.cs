@@ -65,8 +65,8 @@ namespace MITETOR.Unity.SushiSlap.TouchInteraction
                 if(this.receivers.ContainsKey(fingerId) && this.receivers[fingerId] != null)
                 {
                     this.receivers[fingerId].ReceiveSwipe(swipe);
-                    this.receivers.Remove(fingerId);
                 }
+                this.receivers.Remove(fingerId);
                 if(this.globalReceiver != null)
                 {
                     this.globalReceiver.ReceiveSwipe(swipe);
