@@ -1,5 +1,5 @@
-// The battle through the Player: stages and the won wave (J5), sushi (J7), slapping (J8), waves
-// (J9), Panpan's health (J10), then the rules of sushi, score, wave pace and frozen enemies.
+// The battle through the Player: stages and the won wave, sushi, slapping, waves, Panpan's
+// health, then the rules of sushi, score, wave pace and frozen enemies.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,7 +43,7 @@ namespace Game.Tests
 			.GetValue(Spawner.instance.GetComponentInChildren<Wave>());
 
 		[Fact]
-		public void J5_AWaveFromThePlayButtonIsWonAndLeadsToTheBreakdown()
+		public void AWaveFromThePlayButtonIsWonAndLeadsToTheBreakdown()
 		{
 			var s = BootTests.ToMainMenu(World.Veteran());
 			s.Tap("Level Select Button");
@@ -75,7 +75,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J7_IngredientsInTurnMakeSushiUpToTheLimitAndOneAheadRestartsTheCombo()
+		public void IngredientsInTurnMakeSushiUpToTheLimitAndOneAheadRestartsTheCombo()
 		{
 			var s = SushiStage(World.Veteran());
 			GameObject noriReady = GameObject.Find("Nori Ready");
@@ -102,7 +102,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J8_ASlapSpendsASushiAndHurtsOrKillsTheEnemyAndWithoutSushiNothingIsSlapped()
+		public void ASlapSpendsASushiAndHurtsOrKillsTheEnemyAndWithoutSushiNothingIsSlapped()
 		{
 			var s = SushiStage(World.Veteran());
 			World.MakeSushi(s);
@@ -146,7 +146,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J9_EnemiesComeInLanesAtTheBeatAndAGeistShifterOrThiefDoesItsPart()
+		public void EnemiesComeInLanesAtTheBeatAndAGeistShifterOrThiefDoesItsPart()
 		{
 			var s = SushiStage(World.Veteran());
 			Spawner spawner = Spawner.instance;
@@ -193,7 +193,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J10_EachHitCostsPanpanATentacleAndTheGameOverButtonSavesOneAndLeaves()
+		public void EachHitCostsPanpanATentacleAndTheGameOverButtonSavesOneAndLeaves()
 		{
 			var s = World.Battle(World.Veteran(d => d.tentaclesLeft = 2));
 			Panpan panpan = Panpan.instance;

@@ -1,5 +1,5 @@
-// Between waves through the Player: the breakdown chest (J14), the store (J15), the power reset
-// (J16), tentacle regeneration (J17) and the gold particles (J22), then their rules.
+// Between waves through the Player: the breakdown chest, the store, the power reset, tentacle
+// regeneration and the gold particles, then their rules.
 using System.Linq;
 using MITETOR.Unity.SushiSlap.Battle;
 using MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups;
@@ -55,7 +55,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J14_TheChestCountsANewlyWonWave()
+		public void TheChestCountsANewlyWonWave()
 		{
 			var s = Open("MainStageTest", World.Veteran(d => d.score = 500));
 			int score = Win(s);
@@ -81,7 +81,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J15_TheStoreUpgradesAPowerup()
+		public void TheStoreUpgradesAPowerup()
 		{
 			var s = Open("MainMenu", World.Veteran(d => { d.goldenSushiCount = 2; d.ChangePowerupRank(AbilityType.Krunchy, 1); }));
 			s.Tap("Powerups Button");
@@ -127,7 +127,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J16_PowerResetRefundsEveryRank()
+		public void PowerResetRefundsEveryRank()
 		{
 			int[] ranks = { 2, 0, 3, 0, 1 };
 			var s = Open("Shop", World.Veteran(d =>
@@ -155,7 +155,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J17_RedemptionAndTheStoreButtonsRegenerateTheTentacles()
+		public void RedemptionAndTheStoreButtonsRegenerateTheTentacles()
 		{
 			var s = Open("MainStageTest", World.Veteran(d => d.tentaclesLeft = 1));
 			s.Tap("Confirm Button");
@@ -189,7 +189,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J22_AttractorsPullEachLiveParticle()
+		public void AttractorsPullEachLiveParticle()
 		{
 			var s = Open("Breakdown", World.Veteran());
 			Vector3 target = GameObject.Find("Total Gold").transform.position;

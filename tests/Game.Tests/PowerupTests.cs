@@ -51,7 +51,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J6_ArrowsOfferNoneAndRankedPowerupsNotShownOppositeAndConfirmPlacesThem()
+		public void ArrowsOfferNoneAndRankedPowerupsNotShownOppositeAndConfirmPlacesThem()
 		{
 			var s = World.Battle(Ranked((AbilityType.Blowfish, 1), (AbilityType.Mochi, 2)));
 			var seen = new List<(AbilityType, AbilityType)> { (Shown("Left"), Shown("Right")) };
@@ -75,7 +75,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J12_BlowfishPushesBackAndStunsTheEnemiesWithinItsRadius()
+		public void BlowfishPushesBackAndStunsTheEnemiesWithinItsRadius()
 		{
 			var (s, blowfish) = Armed<Blowfish>(AbilityType.Blowfish, 1);
 			World.MakeSushi(s);
@@ -117,7 +117,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J12_KrunchyDamagesAndKnocksBackEveryEnemyAndIsReusableAfterItsCooldown()
+		public void KrunchyDamagesAndKnocksBackEveryEnemyAndIsReusableAfterItsCooldown()
 		{
 			var (s, krunchy) = Armed<Krunchy>(AbilityType.Krunchy, 4);
 			var fill = krunchy.image.GetComponent<Image>();
@@ -143,7 +143,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J12_MochiSlowsTheEnemiesWithColdBreathsAndRampsItsFrostUpAndDown()
+		public void MochiSlowsTheEnemiesWithColdBreathsAndRampsItsFrostUpAndDown()
 		{
 			var (s, mochi) = Armed<Mochi>(AbilityType.Mochi, 1);
 			World.MakeSushi(s);
@@ -164,7 +164,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J12_VolcanoBurnsTheEnemiesNearPanpanAndShakesTheCamera()
+		public void VolcanoBurnsTheEnemiesNearPanpanAndShakesTheCamera()
 		{
 			var (s, volcano) = Armed<Volcano>(AbilityType.Volcano, 1);
 			World.MakeSushi(s);
@@ -183,7 +183,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J12_SushiMakerMakesSushiUpToItsMaximumAndHandsItOverWhenTheSushiRunsOut()
+		public void SushiMakerMakesSushiUpToItsMaximumAndHandsItOverWhenTheSushiRunsOut()
 		{
 			var (s, maker) = Armed<SushiMaker>(AbilityType.SushiMaker, 5);
 			Text count = maker.GetComponentInChildren<Text>();
@@ -204,7 +204,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J11_AHookDraggedOntoAnEnemyCatchesItButNotAWalrusAndIsBackAfterItsCooldown()
+		public void AHookDraggedOntoAnEnemyCatchesItButNotAWalrusAndIsBackAfterItsCooldown()
 		{
 			var s = World.Battle(World.Veteran());
 			s.Tap("Confirm Button");

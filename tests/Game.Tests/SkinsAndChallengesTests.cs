@@ -1,4 +1,4 @@
-// Skins (J18) and challenges (J19) through the Player, then the challenge and skin rules.
+// Skins and challenges through the Player, then the challenge and skin rules.
 using System.Linq;
 using MITETOR.Unity.SushiSlap;
 using MITETOR.Unity.SushiSlap.Battle;
@@ -34,7 +34,7 @@ namespace Game.Tests
             .Select(g => g.GetComponent<Text>().text));
 
         [Fact]
-        public void J18_SkinsBrowseWrapAndWearTheUnlockedOne()
+        public void SkinsBrowseWrapAndWearTheUnlockedOne()
         {
             string dir = World.NewDataDir();
             var s = OpenSkins(World.Veteran(d => d.unlockedSkins.Add(SkinType.Scorpipan)), dir);
@@ -115,7 +115,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J19_ChallengesCountInBattleUnlockSkinsAndResetOnDeath()
+        public void ChallengesCountInBattleUnlockSkinsAndResetOnDeath()
         {
             string dir = World.NewDataDir();
             var save = World.Veteran(d => { d.tentaclesLeft = 1; for (int w = 0; w < 15; w++) d.campaignWaveScores.Add(new CampaignWaveRecord(w)); });

@@ -1,4 +1,4 @@
-// The battle tutorial through the Player: a new game's first battle from boot to wave 0 (J13),
+// The battle tutorial through the Player: a new game's first battle from boot to wave 0,
 // then the rules: the Intro's sushi, the sushi-out path of the Slap stage, the powerup's wait.
 using MITETOR.Unity.SushiSlap.Battle;
 using MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups;
@@ -29,7 +29,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J13_ANewGameBootsIntoTheTutorialWhichTeachesEachStageThenPlaysWaveZero()
+		public void ANewGameBootsIntoTheTutorialWhichTeachesEachStageThenPlaysWaveZero()
 		{
 			var s = World.Start();
 			s.Wait(8f);
