@@ -83,7 +83,7 @@ namespace MITETOR.Unity.SushiSlap.Breakdown
 				enemies = new Dictionary<EnemyType, int>();
 				
 				// Seeds the table with a zero count for each EnemyType cast from 0 through 11.
-				for(int i = 0; i < 12; ++i)
+				for(int i = 0; i < (int)EnemyType.Max; ++i)
 				{
 					if(enemies.ContainsKey((EnemyType)i) == false)
 					{

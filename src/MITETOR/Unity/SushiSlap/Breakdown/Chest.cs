@@ -62,8 +62,7 @@ namespace MITETOR.Unity.SushiSlap.Breakdown {
 
 			if(isCampaign && data != null) {
 				// Setup dictionary of enemies
-				var score = data.score;
-				for(int i = 0; i < 12; i++) {
+				for(int i = 0; i < (int)EnemyType.Max; i++) {
 					EnemyType enemyType = (EnemyType)i;
 					if(!enemies.ContainsKey(enemyType)) {
 						enemies.Add(enemyType, 0);
