@@ -32,7 +32,7 @@ namespace MITETOR.Unity.SushiSlap.GameManagement
             unlockedSkins = new List<SkinType>();
             challengeRecords = new List<ChallengeRecord>();
 
-            for(int i = 0; i < 5; i++)
+            for(int i = 0; i < (int)AbilityType.Max; i++)
             {
                 AbilityType abilityType = (AbilityType)i;
                 abilityRanks.Add(new AbilityRankRecord(abilityType, 0));
@@ -116,7 +116,7 @@ namespace MITETOR.Unity.SushiSlap.GameManagement
 		
         public void ChangePowerupRank (AbilityType abilityType, int rank)
         {
-            for(int i = 0; i < 5; i++)
+            for(int i = 0; i < (int)AbilityType.Max; i++)
             {
                 if(abilityRanks[i].abilityType == abilityType)
                 {

@@ -18,7 +18,7 @@ namespace MITETOR.Unity.SushiSlap.GameManagement {
         /// Rank per ability, indexed by the ability's integer value. Only indexes 0 to 4 exist, and
         /// each rank stays between 0 and 5.
         /// </summary>
-        [SerializeField]private int[] ranks = new int[5];
+        [SerializeField]private int[] ranks = new int[(int)AbilityType.Max];
         public AbilityType[] playerPowerups = new AbilityType[2]{AbilityType.None, AbilityType.None};
         public static PowerupData instance { get; private set; } 
         
@@ -80,7 +80,7 @@ namespace MITETOR.Unity.SushiSlap.GameManagement {
 
             // Values of 5 and up fall outside the ranks array, so they report rank 0 instead of
             // throwing.
-            if (index >= 5) {
+            if (index >= (int)AbilityType.Max) {
                 return 0;
             }
 
