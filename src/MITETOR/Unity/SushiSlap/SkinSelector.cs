@@ -67,7 +67,7 @@ public class SkinSelector : MonoBehaviour {
 			Count.gameObject.SetActive (DoesSkinUseCount (skinToEnable));
 			
 			Count.text = (GameData.current.GetChallengeCount (Challenge.GetUnlockingChallenge (skinToEnable))).ToString ();
-			materialHandling.shopTentacleMaterial.mainTexture = materialHandling.skinTextures [(int)index];
+			materialHandling.shopTentacleMaterial.mainTexture = materialHandling.skinTextures [index];
 			
 			if (GameData.current.IsSkinUnlocked (skinToEnable)) {
 				locked.text = "Unlockled";
@@ -153,7 +153,7 @@ public class SkinSelector : MonoBehaviour {
 			
 			if(GameData.current.IsSkinUnlocked(SelectedSkin)){
 				int index = (int)SelectedSkin;
-				materialHandling.battleTentacleMaterial.mainTexture = materialHandling.skinTextures[(int)index];
+				materialHandling.battleTentacleMaterial.mainTexture = materialHandling.skinTextures[index];
 				GameData.current.currentSkin = SelectedSkin ;
 				return true;
 			}
