@@ -313,12 +313,12 @@ public class Rig<T>
     /// </summary>
     public int[] GetSizes()
     {
-        int[] out1 = new int[rigLength];
+        int[] sizes = new int[rigLength];
 
-        foreach (RigElement data in this.data)
-            out1[data.index]++;
+        foreach (RigElement element in this.data)
+            sizes[element.index]++;
 
-        return out1;
+        return sizes;
     }
 
     /// <summary>
@@ -327,12 +327,12 @@ public class Rig<T>
     public float[] GetComposition()
     {
         int[] sizes = GetSizes();
-        float[] out1 = new float[rigLength];
+        float[] percentages = new float[rigLength];
 
-        for (int i = 0; i < out1.Length; i++)
-            out1[i] = ((float)sizes[i] / (float)data.Count) * 100;
+        for (int i = 0; i < percentages.Length; i++)
+            percentages[i] = ((float)sizes[i] / (float)data.Count) * 100;
 
-        return out1;
+        return percentages;
     }
 
     /// <summary>
