@@ -43,12 +43,12 @@ public class PowerReset : TouchInteractable {
 
 		int refund = 0;
 		// Ranks are summed before they are cleared: ranks 2, 0, 3, 0, 1 refund 6.
-		for (int i = 0; i < 5; i++){
+		for (int i = 0; i < (int) AbilityType.Max; i++){
 			
-			AbilityType temp = (AbilityType) i;
+			AbilityType abilityType = (AbilityType) i;
 
-		refund += PowerupData.instance.GetRank(temp);
-		GameData.current.ChangePowerupRank(temp, 0);
+		refund += PowerupData.instance.GetRank(abilityType);
+		GameData.current.ChangePowerupRank(abilityType, 0);
 		}
 
 		PowerupData.instance.ClearRanks();
