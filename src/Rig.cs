@@ -315,7 +315,7 @@ public class Rig<T>
     {
         int[] sizes = new int[rigLength];
 
-        foreach (RigElement element in this.data)
+        foreach (RigElement element in data)
             sizes[element.index]++;
 
         return sizes;
