@@ -151,9 +151,9 @@ namespace MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups.Derived
 
             foreach (List<Enemy> lane in Enemy.UnorderedActiveObjectsByLane)
             {
-                Enemy[] lane2 = lane.ToArray();
+                Enemy[] enemies = lane.ToArray();
 
-                foreach (Enemy enemy in lane2)
+                foreach (Enemy enemy in enemies)
                 {
                     enemy.TakeDamage(Damage, gameObject);
                 }
