@@ -150,11 +150,11 @@ namespace MITETOR.Unity.SushiSlap.Battle.Defenses
 						{
 							if ( targets.Count > 0 )
 							{
-								Enemy lastTarget	=	targets.Dequeue();
+								Enemy nextTarget	=	targets.Dequeue();
 
-								if ( lastTarget.gameObject.GetComponent<Collider2D>().enabled  )
+								if ( nextTarget.gameObject.GetComponent<Collider2D>().enabled  )
 								{
-									StartCoroutine( SlapAnimation( lastTarget ) );
+									StartCoroutine( SlapAnimation( nextTarget ) );
 								}
 								else{}
 							}
