@@ -30,7 +30,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups
 
         private bool _burning, _electrified, _frozen, _unfrozen;
 
-        private MITETOR.Unity.SushiSlap.Battle.Enemies.Enemy _enemy;
+        private Enemy _enemy;
 
         private Electricity _electricity = null;
 
@@ -41,7 +41,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups
                           ice, 
                           lightning;
 
-        private bool[] affectedBy = new bool[5];
+        private bool[] affectedBy = new bool[(int)AbilityType.Max];
 
         public float gustIndex { get; private set; }
         
@@ -516,7 +516,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups
                 
                 if (enemy != null)
                 {
-                    enemy.Pause(0.5f + Blowfish.StunDuration);
+                    enemy.Pause(GUST_DURATION + Blowfish.StunDuration);
                 }
             }
         }
