@@ -118,7 +118,7 @@ namespace MITETOR.Unity.SushiSlap.Battle
 
 							var maxWaitDuration = hurtAnimations[value].length;
 
-							for (int j = 0; j < 4; j ++)
+							for (int j = 0; j < (int)Lanes.Max; j ++)
 							{
 								foreach(var enemy in Enemy.UnorderedActiveObjectsByLane[j])
 								{
@@ -133,7 +133,7 @@ namespace MITETOR.Unity.SushiSlap.Battle
 						else
 						{
 							// this means player dies
-							for (int j = 0; j < 4; j ++)
+							for (int j = 0; j < (int)Lanes.Max; j ++)
 							{
 								foreach(var enemy in Enemy.UnorderedActiveObjectsByLane[j])
 								{

@@ -45,7 +45,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Enemies
 		{
 			yield break;
 		}
-		public override IEnumerator Flash( int flashFrames = 5, float flashFrameLength = 0.05f )
+		public override IEnumerator Flash( int flashFrames = DEFAULT_FLASH_FRAMES, float flashFrameLength = DEFAULT_FLASH_FRAME_LENGTH )
 		{
 			yield break;
 		}

@@ -89,14 +89,14 @@ namespace MITETOR.Unity.SushiSlap.Battle.Enemies
 			get	{ return _lane; }
 			set
 			{
-				if ( (int)_lane < 4 )
+				if ( _lane < Lanes.Max )
 				{
 					UnorderedActiveObjectsByLane[ (int)_lane ].Remove( this );
 				}
 
 				_lane = value;
 
-				if ( (int)_lane < 4 )
+				if ( _lane < Lanes.Max )
 				{
 					if ( !UnorderedActiveObjectsByLane[ (int)_lane ].Contains( this ) )
 					{

@@ -32,7 +32,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Enemies
 		{
 			int nextIndex = 0;
 
-			for ( int i = 0; i < 4; ++i )
+			for ( int i = 0; i < (int)Lanes.Max; ++i )
 			{
 				if ( i != (int)lane )
 				{

@@ -21,14 +21,14 @@ namespace MITETOR.Unity.SushiSlap.Battle.Enemies
 
                 if (!leaving && powerupInteraction != null && powerupInteraction.enabled)
                 {
-                    transform.Translate(Mattf.DirectionVector(Mathf.Atan2(panpan.transform.position.y - transform.position.y, panpan.transform.position.x - transform.position.x), speed * Enemy.SpeedUnit * Enemy.MochiSpeedPercentage * spawner.enemySpeedMultiplier * (leaving ? -12 : 1), true));
+                    transform.Translate(Mattf.DirectionVector(Mathf.Atan2(panpan.transform.position.y - transform.position.y, panpan.transform.position.x - transform.position.x), speed * Enemy.SpeedUnit * Enemy.MochiSpeedPercentage * spawner.enemySpeedMultiplier * (leaving ? LEAVING_SPEED_BOOST : 1), true));
                     powerupInteraction.MovementBehaviour();
                 }
                 else
                 {
-                    transform.Translate(Mattf.DirectionVector(Mathf.Atan2(panpan.transform.position.y - transform.position.y, panpan.transform.position.x - transform.position.x), speed * Enemy.SpeedUnit * Enemy.MochiSpeedPercentage * spawner.enemySpeedMultiplier * (leaving ? -12 : 1), true));
+                    transform.Translate(Mattf.DirectionVector(Mathf.Atan2(panpan.transform.position.y - transform.position.y, panpan.transform.position.x - transform.position.x), speed * Enemy.SpeedUnit * Enemy.MochiSpeedPercentage * spawner.enemySpeedMultiplier * (leaving ? LEAVING_SPEED_BOOST : 1), true));
 
-                    if (leaving && (panpan.transform.position - transform.position).magnitude >= 10f)
+                    if (leaving && (panpan.transform.position - transform.position).magnitude >= LEAVING_DISTANCE)
                     {
                         DestroySelf(false, false);
                     }

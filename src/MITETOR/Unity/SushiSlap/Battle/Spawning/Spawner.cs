@@ -100,7 +100,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Spawning
 
 		void Start ()
 		{
-			for (int i = 0; i < 4; i ++)
+			for (int i = 0; i < (int)Lanes.Max; i ++)
 			{
 		        lanes.Add((Lanes)i, 1, true);
 		    }
