@@ -74,7 +74,7 @@ namespace MITETOR.Unity.SushiSlap.Battle
                     powerupEffects[iType].SetActive(false);
             }
 
-            Invoke("StartNextStage", (PlayerStats.instance.tentaclesLeft < 4) ? sampleHurtAnimation.length : Time.deltaTime * 2); //adjust this to match any animations that should precede the tutorial manager
+            Invoke("StartNextStage", (PlayerStats.instance.tentaclesLeft < Panpan.HEALTH) ? sampleHurtAnimation.length : Time.deltaTime * 2); //adjust this to match any animations that should precede the tutorial manager
         }
 
         private void StartNextStage()

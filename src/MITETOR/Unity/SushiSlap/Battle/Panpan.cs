@@ -209,7 +209,7 @@ namespace MITETOR.Unity.SushiSlap.Battle
 					}
 					else
 					{
-						GamePersistenceUtil.currentGameData.tentaclesLeft = 4;
+						GamePersistenceUtil.currentGameData.tentaclesLeft = HEALTH;
 					}
 				}
 				else
