@@ -1,5 +1,4 @@
 #pragma warning disable 0108
-#pragma warning disable 0108
 
 using UnityEngine;
 using UnityEngine.UI;

@@ -37,7 +37,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Enemies
 				if ( i != (int)lane )
 				{
 					GameObject prefab = Resources.Load<GameObject>( spawner.enemyFolder + '/' + ClonePrefabName );
-					GameObject temp = Instantiate( prefab, spawner.spawnerPositions.GetChild( i ).position, Quaternion.identity ) as GameObject;
+					GameObject temp = Instantiate( prefab, spawner.spawnerPositions.GetChild( i ).position, Quaternion.identity );
 					clones[ nextIndex ] = temp.GetComponent<GeistClone>();
 					clones[ nextIndex ].geistParent = this;
 
