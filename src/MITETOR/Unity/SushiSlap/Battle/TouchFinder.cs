@@ -1,12 +1,12 @@
 using UnityEngine;
 
 using D = MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups.Derived;
-using E = MITETOR.Unity.SushiSlap.TouchInteraction;
+using MITETOR.Unity.SushiSlap.TouchInteraction;
 using S = MITETOR.Unity.SushiSlap.Battle.Sushi;
 
 namespace MITETOR.Unity.SushiSlap.Battle
 {
-	public class TouchFinder : E.TouchFinder
+	public class TouchFinder : TouchInteraction.TouchFinder
 	{
 		// Easier access
 		#region Properties
@@ -74,9 +74,9 @@ namespace MITETOR.Unity.SushiSlap.Battle
 
 					if (hit)
 					{
-						if (hit.collider.gameObject.GetComponent<E.TouchInteractable>() != null)
+						if (hit.collider.gameObject.GetComponent<TouchInteractable>() != null)
 						{
-							E.TouchInteractable interactable = hit.collider.gameObject.GetComponent<E.TouchInteractable>();
+							TouchInteractable interactable = hit.collider.gameObject.GetComponent<TouchInteractable>();
 							interactable.RegisterTouch(touch.fingerId);
 						}
 					}
@@ -93,9 +93,9 @@ namespace MITETOR.Unity.SushiSlap.Battle
 
 					if (hit)
 					{
-						if (hit.collider.gameObject.GetComponent<E.TouchInteractable>() != null)
+						if (hit.collider.gameObject.GetComponent<TouchInteractable>() != null)
 						{
-							E.TouchInteractable interactable = hit.collider.gameObject.GetComponent<E.TouchInteractable>();
+							TouchInteractable interactable = hit.collider.gameObject.GetComponent<TouchInteractable>();
 
 							//Is the object we touched a powerup? If so use it
 							bool skipRegister = false;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using C = MITETOR.Unity.SushiSlap.GameManagement;
+using MITETOR.Unity.SushiSlap.GameManagement;
 using D = MITETOR.Unity.SushiSlap.Battle.Defenses.Powerups.Derived;
 
 namespace MITETOR.Unity.SushiSlap.Battle.Sushi
@@ -227,7 +227,7 @@ namespace MITETOR.Unity.SushiSlap.Battle.Sushi
 				
 				if (triggerSurplus)
 				{
-					C.ChallengeTracker.instance.pancallo.Increment();
+					ChallengeTracker.instance.pancallo.Increment();
 					maxed = true;
 				}
 
