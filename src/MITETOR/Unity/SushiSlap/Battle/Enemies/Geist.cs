@@ -32,12 +32,12 @@ namespace MITETOR.Unity.SushiSlap.Battle.Enemies
 		{
 			int nextIndex = 0;
 
-			for ( int i = 0; i < 4; ++i )
+			for ( int i = 0; i < (int)Lanes.Max; ++i )
 			{
 				if ( i != (int)lane )
 				{
 					GameObject prefab = Resources.Load<GameObject>( spawner.enemyFolder + '/' + ClonePrefabName );
-					GameObject temp = Instantiate( prefab, spawner.spawnerPositions.GetChild( i ).position, Quaternion.identity ) as GameObject;
+					GameObject temp = Instantiate( prefab, spawner.spawnerPositions.GetChild( i ).position, Quaternion.identity );
 					clones[ nextIndex ] = temp.GetComponent<GeistClone>();
 					clones[ nextIndex ].geistParent = this;
 
